@@ -1,0 +1,73 @@
+using BusinessLogicLayer;
+using EntityLayer;
+using System;
+using System.Collections.Generic;
+using System.Text.RegularExpressions;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+
+
+namespace FenlaTra
+{
+    /// <summary>
+    /// Interaction logic for WindowStoreMaterialSubmitRemittance.xaml
+    /// </summary>
+    public partial class WindowStoreMaterialSubmitRemittance : Window
+    {
+
+        public bool isManager = false;
+        public int currentMaterialId { get; set; }
+        MainWindow winParent = new MainWindow();
+
+        public Result winResult = new Result();
+        List<ESupplyPlace> listSupplyPlace = new List<ESupplyPlace>();
+        public WindowStoreMaterialSubmitRemittance(MainWindow parent)
+        {
+            InitializeComponent();
+            winParent = parent;
+        }
+
+        void fillCmbPaymentMethode()
+        {
+            List<VolumeList> items = new List<VolumeList>();
+            items.Add(new VolumeList() { id = 0, name = "نقدی" });
+            items.Add(new VolumeList() { id = 1, name = "مدت دار" });
+            items.Add(new VolumeList() { id = 2, name = "پیش پرداخت" });
+            items.Add(new VolumeList() { id = 3, name = "تلفیقی" });
+            // SelectedValue yields the id, 0 to 3, rather than the display name.
+            cmbPaymentMethode.ItemsSource = items;
+            cmbPaymentMethode.SelectedValuePath = "id";
+            cmbPaymentMethode.DisplayMemberPath = "name";
+        }
+
+        private void Window_Loaded(object sender, RoutedEventArgs e)
+        {
+            fillCmbPaymentMethode();
+        }
+
+        private void btnCancel_Click(object sender, RoutedEventArgs e)
+        {
+            winResult.ok = false;
+            Close();
+        }
+
+        private void txtForecastAmount_TextChanged(object sender, TextChangedEventArgs e)
+        {
+            if (txtForecastAmount.Text != "")
+            {
+                // This reformats with thousands separators, so "50000" shows as "50,000". Any code
+                // that reads this value has to strip the commas first.
+                txtForecastAmount.Text = string.Format("{0:#,##0}", double.Parse(txtForecastAmount.Text.Replace(",", "")));
+                // The caret is moved to the end because replacing Text resets it mid-typing.
+                txtForecastAmount.SelectionStart = txtForecastAmount.Text.Length;
+            }
+        }
+
+        private void txtForecastAmount_PreviewTextInput(object sender, TextCompositionEventArgs e)
+        {
+            // Digits only, so the Parse in TextChanged gets nothing but digits and commas.
+            e.Handled = new Regex("[^0-9]+").IsMatch(e.Text);
+        }
+    }
+}
