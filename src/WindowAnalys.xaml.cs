@@ -93,6 +93,34 @@ namespace FenlaTra
 
 
 
+        /// <summary>
+        /// Staff submit their amount (status 1); the manager confirms (2) or rejects (3) with the
+        /// confirm amount. The files attached in this session are saved with it.
+        /// </summary>
+        private void btnSaveAnalys_Click(object sender, RoutedEventArgs e)
+        {
+            int statusAnalys = 1;
+            string amount = txtSubmitAnalysAmount.Text;
+            if (isManager)
+            {
+                if (rbtnOkConfirmAnalys.IsChecked != true && rbtnNotConfirmAnalys.IsChecked != true)
+                {
+                    winParent.message = "تایید یا عدم تایید را مشخص کنید";
+                    return;
+                }
+                statusAnalys = rbtnOkConfirmAnalys.IsChecked == true ? 2 : 3;
+                amount = txtConfirmAnalysAmount.Text;
+            }
+            if (amount == "")
+            {
+                winParent.message = "مبلغ آنالیز را مشخص کنید";
+                return;
+            }
+            winResult = new BRequest().updateAnalys(statusAnalys, Convert.ToInt64(amount), listFile, currentRequest.id, PublicVariable.gUserId);
+            winParent.message = winResult.message;
+            if (winResult.ok) Close();
+        }
+
         private void btnExit_Click(object sender, RoutedEventArgs e)
         {
             winResult.ok = false;

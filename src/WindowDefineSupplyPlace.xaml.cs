@@ -1,6 +1,5 @@
 using BusinessLogicLayer;
 using EntityLayer;
-using PersianDateControls;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -89,6 +89,18 @@ namespace FenlaTra
             }
         }
 
+        /// <summary>
+        /// Saves the date mode: the custom radio stores the picker's date as the program date,
+        /// which WindowLogin reads into PublicVariable.ToDayDate at the next login.
+        /// </summary>
+        private void btnOkCurrentDateSet_Click(object sender, RoutedEventArgs e)
+        {
+            Setting setting = new Setting();
+            setting.isCustumParogramDate = rbtnCostomer.IsChecked == true;
+            setting.customProgramDate = pdtpCustomeDate.SelectedDate.ToString();
+            winParent.message = new BSetting().setProgramDate(setting).message;
+        }
+
         private void btnExit_Click(object sender, RoutedEventArgs e)
         {
             Close();

@@ -44,6 +44,73 @@ namespace FenlaTra
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
             fillCmbPaymentMethode();
+            listSupplyPlace = new BRequest().readSupplyPlace();
+            cmbDonePlace.ItemsSource = listSupplyPlace;
+            cmbDonePlace.SelectedValuePath = "id";
+            cmbDonePlace.DisplayMemberPath = "name";
+            if (isManager)
+            {
+                lblTitle.Content = "تایید حواله متریال";
+                cmbDonePlace.IsEnabled = false;
+                txtForecastAmount.IsEnabled = false;
+                cmbPaymentMethode.IsEnabled = false;
+            }
+            else
+            {
+                // Staff cannot set approval; disabling the panel disables both radio buttons.
+                stlManager.IsEnabled = false;
+            }
+        }
+
+        /// <summary>
+        /// Staff submit the supply place, forecast amount and payment method; the manager
+        /// confirms, or refuses with a reason from the explanation dialog.
+        /// </summary>
+        private void btnSave_Click(object sender, RoutedEventArgs e)
+        {
+            if (isManager)
+            {
+                if (rbtnConfirmRemittanceYes.IsChecked != true && rbtnConfirmRemittanceNo.IsChecked != true)
+                {
+                    winParent.message = "تایید یا عدم تایید را مشخص کنید";
+                    return;
+                }
+                if (rbtnConfirmRemittanceYes.IsChecked == true) winResult = new BMaterial().confirmRemittance(currentMaterialId, true, "", PublicVariable.gUserId);
+                else
+                {
+                    WindowMessageBox win = new WindowMessageBox();
+                    win._title = "توضیح عدم تایید حواله";
+                    win._lable = "توضیحات";
+                    win.ShowDialog();
+                    if (!win._resultOk)
+                    {
+                        winParent.message = "توضیح عدم تایید حواله الزامی است";
+                        return;
+                    }
+                    winResult = new BMaterial().confirmRemittance(currentMaterialId, false, win._inputText, PublicVariable.gUserId);
+                }
+            }
+            else
+            {
+                if (cmbDonePlace.SelectedIndex == -1)
+                {
+                    winParent.message = "محل تامین را انتخاب کنید";
+                    return;
+                }
+                if (txtForecastAmount.Text == "" || txtForecastAmount.Text.Replace(",", "") == "0")
+                {
+                    winParent.message = "مبلغ پیش بینی را ثبت کنید";
+                    return;
+                }
+                if (cmbPaymentMethode.SelectedIndex == -1)
+                {
+                    winParent.message = "نحوه پرداخت را انتخاب کنید";
+                    return;
+                }
+                winResult = new BMaterial().submitRemittance(currentMaterialId, Convert.ToInt32(cmbDonePlace.SelectedValue), Convert.ToInt64(txtForecastAmount.Text.Replace(",", "")), ((VolumeList)cmbPaymentMethode.SelectedItem).name, PublicVariable.gUserId);
+            }
+            winParent.message = winResult.message;
+            if (winResult.ok) Close();
         }
 
         private void btnCancel_Click(object sender, RoutedEventArgs e)
