@@ -20,10 +20,34 @@ namespace BusinessLogicLayer
             return list.Count == 0 ? null : list[0];
         }
 
-        public Result setJob(Setting setting) { throw new NotImplementedException(); }
+        /// <summary>Writes the given columns of the settings row, creating the row when it is missing.</summary>
+        private static Result save(string columns, string message, params object[] values)
+        {
+            try
+            {
+                Db.Execute("INSERT INTO setting (id) VALUES (1) ON CONFLICT (id) DO NOTHING");
+                Db.Execute("UPDATE setting SET " + columns + " WHERE id = 1", values);
+                return Db.Ok(message);
+            }
+            catch (Exception ex)
+            {
+                return Db.Fail("تنظیمات ذخیره نشد: " + ex.Message);
+            }
+        }
 
-        public Result setCompanyName(string companyName) { throw new NotImplementedException(); }
+        /// <summary>Stores the manager and preparation job ids and keeps the rest.</summary>
+        public Result setJob(Setting setting) =>
+            save("manager_job_id = $1, prepration_job_id = $2", "مشاغل مدیر و آماده ساز ثبت شد", setting.ManagerJobId, setting.PreprationJobId);
 
-        public Result setProgramDate(Setting setting) { throw new NotImplementedException(); }
+        public Result setCompanyName(string companyName)
+        {
+            if (companyName == null || companyName.Trim() == "")
+                return Db.Fail("نام شرکت را بنویسید");
+            return save("company_name = $1", "نام شرکت ثبت شد", companyName.Trim());
+        }
+
+        /// <summary>Stores whether the program runs on a custom date, and that date.</summary>
+        public Result setProgramDate(Setting setting) =>
+            save("is_custom_program_date = $1, custom_program_date = $2", "تاریخ برنامه ثبت شد", setting.isCustumParogramDate, setting.customProgramDate);
     }
 }

@@ -32,9 +32,43 @@ namespace BusinessLogicLayer
         public EUser findUser(string userName, string password) =>
             Db.Read(select + "WHERE u.user_name = $1 AND u.password = $2", map, userName, password).FirstOrDefault();
 
-        public EUser findUserByPersonelId(int personelId) { throw new NotImplementedException(); }
+        public EUser findUserByPersonelId(int personelId) =>
+            Db.Read(select + "WHERE u.personel_id = $1", map, personelId).FirstOrDefault();
 
-        public Result userCreateUpdate(EUser user, int personelId) { throw new NotImplementedException(); }
+        /// <summary>
+        /// An id of 0 or less creates the person's account. Otherwise the name, password and type are
+        /// replaced only when a user name is sent; the access flags are always stored.
+        /// </summary>
+        public Result userCreateUpdate(EUser user, int personelId)
+        {
+            if ((user.userName != null || user.id <= 0) &&
+                Convert.ToInt64(Db.Scalar("SELECT count(*) FROM users WHERE user_name = $1 AND id <> $2", user.userName ?? "", user.id)) > 0)
+                return Db.Fail("این نام کاربری قبلا ثبت شده است");
+            string flags = string.Join(", ", accessFlags.Select(f => f.Name.ToLowerInvariant()));
+            string places = string.Join(", ", accessFlags.Select((f, i) => "$" + (i + 2)));
+            var values = accessFlags.Select(f => f.GetValue(user.access)).ToList();
+            try
+            {
+                if (user.id <= 0)
+                {
+                    if (user.userName == null || user.password == null)
+                        return Db.Fail("نام کاربری و رمز عبور را وارد کنید");
+                    values.InsertRange(0, new object[] { personelId });
+                    values.AddRange(new object[] { user.userName, user.password, (int)user.type });
+                    Db.Execute("INSERT INTO users (personel_id, " + flags + ", user_name, password, type) VALUES ($1, " + places + ", $18, $19, $20)", values.ToArray());
+                    return Db.Ok("حساب کاربری ساخته شد");
+                }
+                values.Insert(0, user.id);
+                Db.Execute("UPDATE users SET (" + flags + ") = (" + places + ") WHERE id = $1", values.ToArray());
+                if (user.userName != null)
+                    Db.Execute("UPDATE users SET user_name = $2, password = $3, type = $4 WHERE id = $1", user.id, user.userName, user.password, (int)user.type);
+                return Db.Ok("حساب کاربری ویرایش شد");
+            }
+            catch (Exception ex)
+            {
+                return Db.Fail("حساب کاربری ذخیره نشد: " + ex.Message);
+            }
+        }
 
         public List<EUser> readAll() { throw new NotImplementedException(); }
 

@@ -52,6 +52,9 @@ namespace FenlaTra
         {
             
             InitializeComponent();
+            // The user radio's IsChecked in XAML raised its Checked handler during
+            // InitializeComponent; that is no edit, so the credentials start unchanged.
+            isChangedUserName = false;
             winParent = parent;
 
 
