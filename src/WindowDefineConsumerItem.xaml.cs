@@ -319,9 +319,9 @@ namespace FenlaTra
             {
                 clearConsumerItem();
                 readConsumer();
-                // The category built from the form carries only an id and no name, so this lookup
-                // by name finds no single match and the grid is not refreshed here.
-                setCurrentCategoryByName(consumerItem.category.name);
+                // The category built from the form carries only an id, so the grid is refreshed by
+                // that id.
+                showConsumer(consumerItem.category.id);
             }
         }
 
