@@ -57,8 +57,16 @@ namespace BusinessLogicLayer
             }
         }
 
-        public int getLastRequestCode(int contractId) { throw new NotImplementedException(); }
-        public int getLastReturnRequestCode(int requestId) { throw new NotImplementedException(); }
-        public List<ESupervisor> readAllSupervisorsByContractId(int contractId) { throw new NotImplementedException(); }
+        /// <summary>The next request code of the contract.</summary>
+        public int getLastRequestCode(int contractId) =>
+            Convert.ToInt32(Db.Scalar("SELECT coalesce(max(code), 0) + 1 FROM request WHERE contract_id = $1", contractId));
+
+        /// <summary>The next return number of the request's code.</summary>
+        public int getLastReturnRequestCode(int requestId) =>
+            Convert.ToInt32(Db.Scalar("SELECT coalesce(max(o.be_returned), 0) + 1 FROM request r JOIN request o ON o.contract_id = r.contract_id AND o.code = r.code WHERE r.id = $1", requestId));
+
+        /// <summary>The supervisors of the contract's employer.</summary>
+        public List<ESupervisor> readAllSupervisorsByContractId(int contractId) =>
+            Db.Read("SELECT s.* FROM supervisor s JOIN contract c ON c.employer_id = s.employer_id WHERE c.id = $1 ORDER BY s.id", BEmployer.readSupervisor, contractId);
     }
 }

@@ -20,8 +20,7 @@ namespace BusinessLogicLayer
                 foreach (var row in book.Worksheet(1).RowsUsed().Skip(1))
                 {
                     try { list.Add(read(i => row.Cell(i).GetString().Trim())); }
-                    catch (FormatException) { list.Add(null); }
-                    catch (OverflowException) { list.Add(null); }
+                    catch (Exception) { list.Add(null); }
                 }
             return list.Count == 0 ? null : list;
         }
@@ -95,7 +94,33 @@ namespace BusinessLogicLayer
             });
         }
 
-        public List<ERequest> loadRequestFromExcel(string path) { throw new NotImplementedException(); }
-        public Result createMultiRequest(List<ERequest> requests, int userId) { throw new NotImplementedException(); }
+        /// <summary>Columns: contract code, employer code, process type (1, 2), urgency (1 to 4), license code, number, enter date, description.</summary>
+        public List<ERequest> loadRequestFromExcel(string path) => load(path, cell => new ERequest
+        {
+            contract = new EContract { code = cell(1) },
+            employerCode = cell(2),
+            processType = (EntityLayer.Definitions.processType)int.Parse(cell(3)),
+            urgency = (EntityLayer.Definitions.urgency)int.Parse(cell(4)),
+            licenseCode = cell(5),
+            number = cell(6) == "" ? 0 : int.Parse(cell(6)),
+            enterDate = Divert.toShamsi(Divert.shamsiToMilady(cell(7))),
+            descriptionRequest = cell(8),
+            active = true
+        });
+
+        /// <summary>Each request joins the contract named by its code, received by the importing user.</summary>
+        public Result createMultiRequest(List<ERequest> requests, int userId)
+        {
+            var contracts = new BContract().readAll();
+            return saveAll(requests, r =>
+            {
+                var contract = contracts.FirstOrDefault(c => c.code == r.contract.code);
+                if (contract == null)
+                    return Db.Fail("قرارداد " + r.contract.code + " تعریف نشده است");
+                if ((int)r.processType < 1 || (int)r.processType > 2 || (int)r.urgency < 1 || (int)r.urgency > 4)
+                    return Db.Fail("نوع پردازش یا فوریت نامعتبر است");
+                return new BRequest().addRequest(r, userId, contract.id, userId);
+            });
+        }
     }
 }

@@ -70,7 +70,7 @@ namespace BusinessLogicLayer
             }
         }
 
-        public List<EUser> readAll() { throw new NotImplementedException(); }
+        public List<EUser> readAll() => Db.Read(select + "ORDER BY u.id", map);
 
         public List<EUser> readAllPrepration() { throw new NotImplementedException(); }
     }

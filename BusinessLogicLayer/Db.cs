@@ -86,6 +86,8 @@ namespace BusinessLogicLayer
             }
         }
 
+        public static T Find<T>(this Dictionary<int, T> items, int id) where T : class => items.TryGetValue(id, out T item) ? item : null;
+
         public static Result Ok(string message) => new Result { ok = true, message = message };
 
         public static Result Fail(string message) => new Result { ok = false, message = message };

@@ -201,21 +201,20 @@ namespace FenlaTra
 
             txtNumber.Text = currentEditRequest.number.ToString();
 
-            // A return request shows its return number after a dash, for example "A0007-2"; zero
-            // means an original request and adds no suffix.
-            txtPreCode.Text = currentEditRequest.contract.preNumber + currentEditRequest.code.ToString("0000") + (currentEditRequest.beReturned != 0 ? "-" + currentEditRequest.beReturned : "");
-
             foreach (VolumeList item in cmbContractCode.Items)
             {
                 if (item.id == currentEditRequest.contract.id)
                 {
                     // Selecting the contract raises SelectionChanged, which rewrites txtPreCode
-                    // with the next new code and refills the follow-up list, replacing the code
-                    // set above.
+                    // with the next new code and refills the follow-up list, so the request's own
+                    // code is set after it.
                     cmbContractCode.SelectedItem = item;
                     break;
                 }
             }
+            // A return request shows its return number after a dash, for example "A0007-2"; zero
+            // means an original request and adds no suffix.
+            txtPreCode.Text = currentEditRequest.contract.preNumber + currentEditRequest.code.ToString("0000") + (currentEditRequest.beReturned != 0 ? "-" + currentEditRequest.beReturned : "");
             foreach (VolumeList item in cmbTransfereeUser.Items)
             {
                 if (item.id == currentEditRequest.transfereeUser.id)
@@ -364,7 +363,6 @@ namespace FenlaTra
                                             addRequest.id = currentEditRequest.id;
                                             addRequest.finishDate = currentEditRequest.finishDate;
                                             addRequest.statusSEndToEmployer = currentEditRequest.statusSEndToEmployer;
-                                            addRequest.licenseCode = currentEditRequest.licenseCode;
                                             winResult = new BusinessLogicLayer.BRequest().updateRequestEditRecive(addRequest, PublicVariable.gUserId, currentContractId, currentUserId);
                                         }
 
