@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using EntityLayer;
 using EntityLayer.Definitions;
+using Npgsql;
 using Stimulsoft.Report;
 
 namespace BusinessLogicLayer
@@ -142,10 +143,33 @@ namespace BusinessLogicLayer
             return list.Select(a => a.activity).ToList();
         }
 
+        /// <summary>
+        /// Adds an activity to the request (none for the store's own material). An activity added in
+        /// preparation starts the request's preparation.
+        /// </summary>
+        internal static int insert(NpgsqlConnection c, NpgsqlTransaction t, int requestId, activityType type, string requireDate, int userId)
+        {
+            if (requestId > 0 && type != activityType.PlaningBuyService)
+                Db.Exec(c, t, "UPDATE request SET status = $2 WHERE id = $1 AND status = $3", requestId, (int)statusRequest.InPreparation, (int)statusRequest.WaitForPreparation);
+            return Convert.ToInt32(Db.Value(c, t, "INSERT INTO activity (request_id, activity_type, require_date, applicant_user_id) VALUES (NULLIF($1, 0), $2, $3, $4) RETURNING id",
+                requestId, (int)type, requireDate, userId));
+        }
+
+        /// <summary>Stores a material's document or an outsourcing's picture; its id, or null.</summary>
+        internal static object insertPicture(NpgsqlConnection c, NpgsqlTransaction t, EAtachFile picture)
+        {
+            if (picture == null)
+                return null;
+            if (picture.id <= 0)
+                BRequest.insertFiles(c, t, new List<EAtachFile> { picture }, 0);
+            return picture.id;
+        }
+
         public List<EActivity> readAll(pageType page) { throw new NotImplementedException(); }
         public Result updatePreparated(int requestId, int userId) { throw new NotImplementedException(); }
-        public Result updateSuspension(int activityId, int userId, int suspensionId) { throw new NotImplementedException(); }
-        public Result updateDeSuspension(int activityId, int userId) { throw new NotImplementedException(); }
+        public Result updateSuspension(int activityId, int userId, int suspensionId) => BRequest.suspend("activity", activityId, suspensionId, (int)activityStatus.Suspended);
+
+        public Result updateDeSuspension(int activityId, int userId) => BRequest.deSuspend("activity", activityId, (int)activityStatus.Suspended);
         public Result updateActivityPreequist(int activityId, List<int> prerequisiteIds) { throw new NotImplementedException(); }
         public List<EActionWorkshop> readActionWorkshop(int activityId) { throw new NotImplementedException(); }
         public StiReport reportActivity() { throw new NotImplementedException(); }

@@ -8,7 +8,22 @@ namespace BusinessLogicLayer
     public class BBuyService
     {
         public List<EActivity> readBuySerrviceAll(pageType page) { throw new NotImplementedException(); }
-        public Result addActivityBuyService(List<int> requestIds, EActivity activity, int userId) { throw new NotImplementedException(); }
+        /// <summary>An outsourcing of the activity's type (planning or preparation) for each request, waiting for its remittance.</summary>
+        public Result addActivityBuyService(List<int> requestIds, EActivity activity, int userId)
+        {
+            EBuyService b = activity.buyService;
+            return Db.Run("برون سپاری برای " + requestIds.Count + " درخواست ثبت شد", (c, t) =>
+            {
+                object picture = BActivity.insertPicture(c, t, b.picture);
+                foreach (int requestId in requestIds)
+                {
+                    int activityId = BActivity.insert(c, t, requestId, activity.activityType, b.requiredDate, userId);
+                    Db.Exec(c, t, "INSERT INTO buy_service (activity_id, status, technical_description, no, unit, required_date, aplicant_user_id, supply_category_id, supply_place_id, picture_id) " +
+                        "VALUES ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10)", activityId, (int)BuyServiceStatus.BuyServiceToApplicant, b.technicalDescription ?? "", b.no, b.unit ?? "",
+                        b.requiredDate, b.aplicant?.id ?? userId, b.supplyPlaceCategory?.id, b.supplyPlace?.id, picture);
+                }
+            });
+        }
         public Result editActivityBuyService(EActivity activity) { throw new NotImplementedException(); }
         public Result reversActivityBuyService(string description, int activityId, int userId) { throw new NotImplementedException(); }
         public Result submitRemittance(int buyServiceId, int donePlaceId, long forecastAmount, string paymentMethod, int userId) { throw new NotImplementedException(); }

@@ -200,11 +200,46 @@ namespace BusinessLogicLayer
         public Result updateRequestEditStatus(int requestId, statusRequest status, int userId) =>
             setStatus(requestId, status, "وضعیت درخواست به " + status.statusRequestToString() + " تغییر کرد");
 
-        public Result updateSavePriority(int liquity, int volume, int priority, int requestId, int userId) { throw new NotImplementedException(); }
-        public Result updateCommitAmount(string commitmentDate, int amount, int requestId, int userId) { throw new NotImplementedException(); }
-        public Result updateSavePlaning(int requestId, int preparerUserId, int userId) { throw new NotImplementedException(); }
-        public Result updateSuspension(int requestId, int userId, int suspensionId) { throw new NotImplementedException(); }
-        public Result updateDeSuspension(int requestId, int userId) { throw new NotImplementedException(); }
+        /// <summary>
+        /// Stores the planner's scores. The planning list sorts by priorityNumber (their sum) plus
+        /// priorityTiming (the urgency on the same 100-step scale); a request waiting for planning moves on.
+        /// </summary>
+        public Result updateSavePriority(int liquity, int volume, int priority, int requestId, int userId) =>
+            Db.Run("اولویت درخواست ثبت شد", (c, t) =>
+            {
+                Db.Exec(c, t, "INSERT INTO planing (request_id) VALUES ($1) ON CONFLICT (request_id) DO NOTHING", requestId);
+                Db.Exec(c, t, "UPDATE planing SET liquity = $2, volume = $3, priority = $4 WHERE request_id = $1", requestId, liquity, volume, priority);
+                if (Db.Exec(c, t, "UPDATE request SET priority_number = $2, priority_timing = urgency * 100, status = CASE WHEN status = $3 THEN $4 ELSE status END WHERE id = $1",
+                    requestId, liquity + volume + priority, (int)statusRequest.WaitForPlaning, (int)statusRequest.PriorityPlaning) != 1)
+                    throw new InvalidOperationException("درخواست پیدا نشد");
+            });
+
+        /// <summary>The commitment date and the estimate amount of a prioritised request.</summary>
+        public Result updateCommitAmount(string commitmentDate, int amount, int requestId, int userId) =>
+            Db.Execute("UPDATE planing SET commitment_date = $2, estimate_amount = $3 WHERE request_id = $1", requestId, commitmentDate, (long)amount) == 1
+                ? Db.Ok("تعهد درخواست ثبت شد") : Db.Fail("ابتدا اولویت درخواست را تنظیم کنید");
+
+        /// <summary>Refers the request to its preparer; it then waits for preparation.</summary>
+        public Result updateSavePlaning(int requestId, int preparerUserId, int userId) =>
+            Db.Run("درخواست به آماده ساز ارجاع شد", (c, t) =>
+            {
+                if (Db.Exec(c, t, "UPDATE planing SET preparer_user_id = $2 WHERE request_id = $1", requestId, preparerUserId) != 1)
+                    throw new InvalidOperationException("ابتدا اولویت درخواست را تنظیم کنید");
+                Db.Exec(c, t, "UPDATE request SET status = $2 WHERE id = $1", requestId, (int)statusRequest.WaitForPreparation);
+            });
+
+        /// <summary>Suspends the request for the reason; lifting it returns the status it had.</summary>
+        public Result updateSuspension(int requestId, int userId, int suspensionId) => suspend("request", requestId, suspensionId, (int)statusRequest.OnTheSuspention);
+
+        public Result updateDeSuspension(int requestId, int userId) => deSuspend("request", requestId, (int)statusRequest.OnTheSuspention);
+
+        internal static Result suspend(string table, int id, int suspensionId, int suspended) =>
+            Db.Execute("UPDATE " + table + " SET prev_status = status, status = $2, suspension_id = $3 WHERE id = $1 AND status <> $2", id, suspended, suspensionId) == 1
+                ? Db.Ok("تعلیق شد: " + Divert.suspentionToText(suspensionId)) : Db.Fail("قابل تعلیق نیست");
+
+        internal static Result deSuspend(string table, int id, int suspended) =>
+            Db.Execute("UPDATE " + table + " SET status = prev_status, prev_status = NULL, suspension_id = NULL WHERE id = $1 AND status = $2", id, suspended) == 1
+                ? Db.Ok("تعلیق برداشته شد") : Db.Fail("در حالت تعلیق نیست");
         public Result updateReadySendToEmployerRequest(int requestId, int userId, string note) { throw new NotImplementedException(); }
 
         public Result uoloadFile(List<EAtachFile> files, int requestId)
@@ -230,6 +265,19 @@ namespace BusinessLogicLayer
             return Db.Ok("توضیح ثبت شد");
         }
 
-        public Result updateAnalys(int statusAnalys, long amount, List<EAtachFile> files, int requestId, int userId) { throw new NotImplementedException(); }
+        /// <summary>
+        /// Status 1 stores the submitted amount; 2 (confirmed) and 3 (rejected) the manager's amount. The
+        /// files are stored as analysis files.
+        /// </summary>
+        public Result updateAnalys(int statusAnalys, long amount, List<EAtachFile> files, int requestId, int userId) =>
+            Db.Run("آنالیز ثبت شد", (c, t) =>
+            {
+                string columns = statusAnalys == 1 ? "submit_analis_amount = $3, submit_analys_date = $4" : "confirm_analys_amount = $3, confirm_analys_date = $4";
+                if (Db.Exec(c, t, "UPDATE planing SET status_analys = $2, " + columns + " WHERE request_id = $1", requestId, statusAnalys, amount, PublicVariable.ToDayDate) != 1)
+                    throw new InvalidOperationException("ابتدا اولویت درخواست را تنظیم کنید");
+                foreach (var f in files)
+                    f.fileGroup = fileGroup.analysePath;
+                insertFiles(c, t, files, requestId);
+            });
     }
 }

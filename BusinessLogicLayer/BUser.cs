@@ -72,6 +72,11 @@ namespace BusinessLogicLayer
 
         public List<EUser> readAll() => Db.Read(select + "ORDER BY u.id", map);
 
-        public List<EUser> readAllPrepration() { throw new NotImplementedException(); }
+        /// <summary>The users who hold the preparation job of the settings; null when there are none.</summary>
+        public List<EUser> readAllPrepration()
+        {
+            var list = Db.Read(select + "WHERE u.personel_id IN (SELECT personel_id FROM personel_job WHERE job_id = (SELECT prepration_job_id FROM setting WHERE id = 1)) ORDER BY u.id", map);
+            return list.Count == 0 ? null : list;
+        }
     }
 }

@@ -1383,6 +1383,7 @@ namespace FenlaTra
                 return;
             int lastRowIndex = dgvRequest.SelectedIndex;
             WindowAnalys windowAnalys = new WindowAnalys(this);
+            windowAnalys.isManager = PublicVariable.gUserJobId == managerId;
             windowAnalys.currentRequest = currentRequest;
             windowAnalys.ShowDialog();
             if (windowAnalys.winResult.ok)

@@ -140,9 +140,8 @@ namespace FenlaTra
             win.ShowDialog();
             if (win.winResult.ok)
             {
-                // Concat appends win.listNewFile again; if the dialog kept the passed list,
-                // entries from it appear twice.
-                listFile = listFile.Concat(win.listNewFile).ToList();
+                // The dialog adds to the passed list itself, so its list is taken as it is.
+                listFile = win.listNewFile;
                 lblFileAnalys.Content = "مستندات (" + listFile.Count() + ")";
             }
         }

@@ -47,7 +47,6 @@ namespace FenlaTra {
                     return;
                 }
                 if (!okDate && Divert.differentDate(commitmentDate, PublicVariable.ToDayDate) <= 0)  {
-                    okDate = true;
                      winParent.message = " تاریخ تعهد نمی تواند قبل از امروز باشد";
                     return;
                 }

@@ -26,7 +26,7 @@ namespace FenlaTra.Tests
             new BEmployer().addSupervisor(new ESupervisor { name = "حسن", family = "نوری" }, r.contract.employer.id);
             Assert.True(new BRequest().updateRequestEditStatus(r.id, statusRequest.Builded, admin).ok);
             r = new BRequest().readById(r.id);
-            r.supervisor = new ESupervisor { id = new BContract().readAllSupervisorsByContractId(r.contract.id).Single().id };
+            r.supervisor = new ESupervisor { id = new BContract().readAllSupervisorsByContractId(r.contract.id).First().id };
             r.mapNumber = 12;
             r.costCenter = 4;
             r.materialCode = "M1";
