@@ -166,11 +166,26 @@ namespace BusinessLogicLayer
         }
 
         public List<EActivity> readAll(pageType page) { throw new NotImplementedException(); }
-        public Result updatePreparated(int requestId, int userId) { throw new NotImplementedException(); }
+        /// <summary>Refers the prepared request to the run: it is in process and its new activities are referred.</summary>
+        public Result updatePreparated(int requestId, int userId) =>
+            Db.Run("درخواست به اجرا ارجاع شد", (c, t) =>
+            {
+                Db.Exec(c, t, "UPDATE activity SET status = $2 WHERE request_id = $1 AND status = $3", requestId, (int)activityStatus.Preparated, (int)activityStatus.New);
+                if (Db.Exec(c, t, "UPDATE request SET status = $2 WHERE id = $1", requestId, (int)statusRequest.InProccess) != 1)
+                    throw new InvalidOperationException("درخواست پیدا نشد");
+            });
         public Result updateSuspension(int activityId, int userId, int suspensionId) => BRequest.suspend("activity", activityId, suspensionId, (int)activityStatus.Suspended);
 
         public Result updateDeSuspension(int activityId, int userId) => BRequest.deSuspend("activity", activityId, (int)activityStatus.Suspended);
-        public Result updateActivityPreequist(int activityId, List<int> prerequisiteIds) { throw new NotImplementedException(); }
+        /// <summary>Replaces the activity's prerequisites; an empty list records that it has none.</summary>
+        public Result updateActivityPreequist(int activityId, List<int> prerequisiteIds) =>
+            Db.Run("پیش نیازها ثبت شد", (c, t) =>
+            {
+                Db.Exec(c, t, "DELETE FROM activity_prerequisite WHERE activity_id = $1", activityId);
+                foreach (int id in prerequisiteIds.Distinct())
+                    Db.Exec(c, t, "INSERT INTO activity_prerequisite (activity_id, prerequisite_id) VALUES ($1, $2)", activityId, id);
+                Db.Exec(c, t, "UPDATE activity SET prerequisite_set = true WHERE id = $1", activityId);
+            });
         public List<EActionWorkshop> readActionWorkshop(int activityId) { throw new NotImplementedException(); }
         public StiReport reportActivity() { throw new NotImplementedException(); }
     }

@@ -24,7 +24,18 @@ namespace BusinessLogicLayer
                 }
             });
         }
-        public Result editActivityBuyService(EActivity activity) { throw new NotImplementedException(); }
+        /// <summary>The edit carries no activity id; the outsourcing is found by its own id.</summary>
+        public Result editActivityBuyService(EActivity activity)
+        {
+            EBuyService b = activity.buyService;
+            return Db.Run("برون سپاری ویرایش شد", (c, t) =>
+            {
+                if (Db.Exec(c, t, "UPDATE buy_service SET technical_description = $2, no = $3, unit = $4, required_date = $5, supply_category_id = $6, supply_place_id = $7, picture_id = $8 WHERE id = $1",
+                    b.id, b.technicalDescription ?? "", b.no, b.unit ?? "", b.requiredDate, b.supplyPlaceCategory?.id, b.supplyPlace?.id, BActivity.insertPicture(c, t, b.picture)) != 1)
+                    throw new InvalidOperationException("برون سپاری پیدا نشد");
+                Db.Exec(c, t, "UPDATE activity SET require_date = $2 WHERE id = (SELECT activity_id FROM buy_service WHERE id = $1)", b.id, b.requiredDate);
+            });
+        }
         public Result reversActivityBuyService(string description, int activityId, int userId) { throw new NotImplementedException(); }
         public Result submitRemittance(int buyServiceId, int donePlaceId, long forecastAmount, string paymentMethod, int userId) { throw new NotImplementedException(); }
         public Result confirmRemittance(int buyServiceId, bool confirm, string description, int userId) { throw new NotImplementedException(); }

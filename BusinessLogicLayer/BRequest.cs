@@ -240,7 +240,16 @@ namespace BusinessLogicLayer
         internal static Result deSuspend(string table, int id, int suspended) =>
             Db.Execute("UPDATE " + table + " SET status = prev_status, prev_status = NULL, suspension_id = NULL WHERE id = $1 AND status = $2", id, suspended) == 1
                 ? Db.Ok("تعلیق برداشته شد") : Db.Fail("در حالت تعلیق نیست");
-        public Result updateReadySendToEmployerRequest(int requestId, int userId, string note) { throw new NotImplementedException(); }
+        /// <summary>Finishes a request that is ready to go back to the employer; a note is kept with it.</summary>
+        public Result updateReadySendToEmployerRequest(int requestId, int userId, string note)
+        {
+            if (Db.Execute("UPDATE request SET status = $2, finish_date = $3, status_send_to_employer = true WHERE id = $1 AND status = $4",
+                requestId, (int)statusRequest.SendToEmployer, PublicVariable.ToDayDate, (int)statusRequest.ReadyToSendToEmployer) != 1)
+                return Db.Fail("فقط درخواست آماده ارسال به کارفرما پایان می یابد");
+            if (!string.IsNullOrWhiteSpace(note))
+                addDescription(requestId, userId, note, "پایان");
+            return Db.Ok("درخواست پایان یافت و به کارفرما ارسال شد");
+        }
 
         public Result uoloadFile(List<EAtachFile> files, int requestId)
         {

@@ -452,7 +452,7 @@ namespace FenlaTra
                     i.activityType == activityType.MeterialConsume ? "متریال مصرفی" :
                     i.activityType == activityType.workShop ? i.workshop.jobAction.name : "",
                     activityStatment = i.activityType == activityType.BuyService ? i.buyService.technicalDescription + " (" + i.buyService.requiredDate + ")" :
-                    i.activityType == activityType.Meterial ? i.requireDate + string.Join(", ",i.material.Select(m=>m.supplyPlace.name)) :
+                    i.activityType == activityType.Meterial ? i.requireDate + string.Join(", ",i.material.Select(m=>m.supplyPlace?.name)) :
                     i.activityType == activityType.MeterialConsume ? i.requireDate :
                     i.activityType == activityType.workShop ? i.workshop.activityStatment + " (" + i.workshop.toolDescription + ")" : "",
                     numberUnit = i.activityType == activityType.BuyService ? i.buyService.no + " " + i.buyService.unit : 
@@ -1537,6 +1537,7 @@ namespace FenlaTra
                 EActivity tempActivity = new EActivity();
                 tempActivity.activityType = activityType.Meterial;
                 tempActivity.material = windowActivityMaterial.newMaterials;
+                tempActivity.requireDate = windowActivityMaterial.pdtpRequireDateMaterial.SelectedDate.ToString();
                 winResult = new BMaterial().addMaterials(listSelectedRequest, tempActivity, PublicVariable.gUserId);
                 message = winResult.message;
                 if (winResult.ok)

@@ -74,6 +74,9 @@ namespace FenlaTra
                 txtTechnicalDescriptionBuyService.Text = currentBuyService.technicalDescription;
                 txtNumberBuyService.Text = currentBuyService.no.ToString();
                 cmbUnitBuyService.Text = currentBuyService.unit;
+                // Save writes the picker back, so the stored need-by date is shown first.
+                if (currentBuyService.requiredDate != null)
+                    pdtpRequireDateBuyService.SelectedDate = PersianDate.Parse(currentBuyService.requiredDate);
                 cmbBuyServiceCategory.SelectedIndex = -1;
                 // The category has to be selected and the supplier list filled before the supplier
                 // loop below runs. The supplier combobox holds no items until
@@ -90,7 +93,7 @@ namespace FenlaTra
                 // If no category matched, this list is empty and no supplier gets selected.
                 foreach (ESupplyPlace item in cmbSupplyPlaceBuyService.Items)
                 {
-                    if (item.id == currentBuyService.supplyPlace.id)
+                    if (item.id == currentBuyService.supplyPlace?.id)
                     {
                         cmbSupplyPlaceBuyService.SelectedItem = item;
                         break;
