@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using EntityLayer;
 using EntityLayer.Definitions;
@@ -165,7 +166,10 @@ namespace BusinessLogicLayer
             return picture.id;
         }
 
-        public List<EActivity> readAll(pageType page) { throw new NotImplementedException(); }
+        /// <summary>The run list: the workshop activities referred to the run of the requests in process, suspended ones left out.</summary>
+        public List<EActivity> readAll(pageType page) =>
+            load("a.activity_type = $1 AND a.status IN ($2, $3) AND a.request_id IN (SELECT id FROM request WHERE status = $4)",
+                (int)activityType.workShop, (int)activityStatus.Preparated, (int)activityStatus.Done, (int)statusRequest.InProccess);
         /// <summary>Refers the prepared request to the run: it is in process and its new activities are referred.</summary>
         public Result updatePreparated(int requestId, int userId) =>
             Db.Run("درخواست به اجرا ارجاع شد", (c, t) =>
@@ -186,7 +190,20 @@ namespace BusinessLogicLayer
                     Db.Exec(c, t, "INSERT INTO activity_prerequisite (activity_id, prerequisite_id) VALUES ($1, $2)", activityId, id);
                 Db.Exec(c, t, "UPDATE activity SET prerequisite_set = true WHERE id = $1", activityId);
             });
-        public List<EActionWorkshop> readActionWorkshop(int activityId) { throw new NotImplementedException(); }
-        public StiReport reportActivity() { throw new NotImplementedException(); }
+        public List<EActionWorkshop> readActionWorkshop(int activityId) =>
+            load("a.id = $1", activityId).SingleOrDefault()?.workshop?.action ?? new List<EActionWorkshop>();
+
+        /// <summary>The run list on the report template Reports\RunList.mrt, one line per activity.</summary>
+        public StiReport reportActivity()
+        {
+            var report = new StiReport();
+            report.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Reports", "RunList.mrt"));
+            report.Dictionary.Variables["date"].Value = PublicVariable.ToDayDate;
+            report.Dictionary.Variables["activities"].Value = string.Join(Environment.NewLine, readAll(pageType.Run).Select(a =>
+                a.request.contract.preNumber + a.request.code.ToString("0000") + (a.request.beReturned != 0 ? "-" + a.request.beReturned : "") + " | " +
+                a.workshop.jobAction.name + " | " + a.workshop.activityStatment + " | " + a.workshop.executor?.name + " " + a.workshop.executor?.family + " | " +
+                a.workshop.action.Sum(x => x.hourlyDone) + "/" + a.workshop.hourlyForecast + " | " + a.workshop.status.workshopStatusToString()));
+            return report;
+        }
     }
 }

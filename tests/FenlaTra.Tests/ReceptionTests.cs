@@ -123,7 +123,7 @@ namespace FenlaTra.Tests
         {
             ERequest r = Received();
             var report = new StiReport();
-            report.Load(Path.Combine(AppContext.BaseDirectory, "RequestLable.mrt"));
+            report.Load(Path.Combine(AppContext.BaseDirectory, "Reports", "RequestLable.mrt"));
             report.Dictionary.Variables["requestCode"].Value = r.contract.preNumber + r.code.ToString("0000");
             report.Dictionary.Variables["employerCode"].Value = r.employerCode;
             report.Dictionary.Variables["enterDate"].Value = r.enterDate;
