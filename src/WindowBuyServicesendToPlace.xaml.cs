@@ -101,12 +101,12 @@ namespace FenlaTra
                 transportDevice= Divert.indexTotransportDevice(cmbTransportDevice.SelectedIndex),
                 transportDeviceNumber= Convert.ToInt32(txtTransportDeviceNumber.Text),
                 driverName= txtDriverName.Text,
-                driverTel= Convert.ToInt32(txtDriverTel.Text),
+                driverTel= Convert.ToInt64(txtDriverTel.Text),
                 sendAmount= Convert.ToInt32(txtSendAmount.Text.Replace(",", "")),
                 contractDate= pdtpContractDate.SelectedDate.ToString(),
                 costContract= txtCostContract.Text == ""? 0:Convert.ToInt32(txtCostContract.Text.Replace(",", "")),
                 noContract= txtContractNo.Text == ""? 0 : Convert.ToInt32(txtContractNo.Text),
-                costLocation= rbtnCostLocationCompany.IsChecked.Value
+                costLocation= rbtnCostLocationEmployer.IsChecked.Value
             };
 
             // winResult is public so the caller can read the outcome after the window closes. The
