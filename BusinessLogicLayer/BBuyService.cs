@@ -12,11 +12,8 @@ namespace BusinessLogicLayer
         public List<EActivity> readBuySerrviceAll(pageType page) =>
             BActivity.load("a.activity_type IN ($1, $2)", (int)activityType.BuyService, (int)activityType.PlaningBuyService);
 
-        /// <summary>Moves the outsourcing from one of the given statuses to the next, setting the columns ($3 on) with it.</summary>
         private static Result step(int id, BuyServiceStatus[] from, BuyServiceStatus to, string columns, string message, params object[] values) =>
-            Db.Execute("UPDATE buy_service SET status = $2" + columns + " WHERE id = $1 AND status = ANY($" + (values.Length + 3) + ")",
-                new object[] { id, (int)to }.Concat(values).Concat(new object[] { from.Select(s => (int)s).ToArray() }).ToArray()) == 1
-                ? Db.Ok(message) : Db.Fail("این مرحله برای وضعیت فعلی برون سپاری مجاز نیست");
+            Db.Step("buy_service", id, from.Cast<int>().ToArray(), (int)to, columns, message, values);
         /// <summary>An outsourcing of the activity's type (planning or preparation) for each request, waiting for its remittance.</summary>
         public Result addActivityBuyService(List<int> requestIds, EActivity activity, int userId)
         {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data.Common;
+using System.Linq;
 using EntityLayer;
 using Npgsql;
 
@@ -85,6 +86,12 @@ namespace BusinessLogicLayer
                 return value == DBNull.Value ? null : value;
             }
         }
+
+        /// <summary>Moves the row from one of the given statuses to the next, setting the columns ($3 on) with it.</summary>
+        public static Result Step(string table, int id, int[] from, int to, string columns, string message, object[] values) =>
+            Execute("UPDATE " + table + " SET status = $2" + columns + " WHERE id = $1 AND status = ANY($" + (values.Length + 3) + ")",
+                new object[] { id, to }.Concat(values).Concat(new object[] { from }).ToArray()) == 1
+                ? Ok(message) : Fail("این مرحله برای وضعیت فعلی مجاز نیست");
 
         public static T Find<T>(this Dictionary<int, T> items, int id) where T : class => items.TryGetValue(id, out T item) ? item : null;
 

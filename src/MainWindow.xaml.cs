@@ -717,14 +717,13 @@ namespace FenlaTra
             dgvMaterial.ItemsSource = null;
             if (listMaterial != null && listMaterial.Count > 0)
             {
-                // Material rows are numbered from 0. The id is the parent activity id, shared by
-                // every material of that activity.
+                // Material rows are numbered from 0. The id is the material's own id, which the
+                // selection and the material dialogs read.
                 var counter = 0;
-                // The Select returns one sequence per activity, so ItemsSource receives a list of
-                // sequences rather than flat rows.
-                dgvMaterial.ItemsSource = listMaterial.Select(i => i.material.Select(j => new
+                // SelectMany gives one flat row per material of every activity.
+                dgvMaterial.ItemsSource = listMaterial.SelectMany(i => i.material.Select(j => new
                 {
-                    id = i.id,
+                    id = j.id,
                     row = counter++,
                     requestCode = i.request.code,
                     description = j.technicalDescription,
@@ -2020,6 +2019,10 @@ namespace FenlaTra
             if (currentMaterialId <= 0)
                 return;
             WindowStoreMaterialSubmitRemittance windowStoreMaterialSubmitRemittance = new WindowStoreMaterialSubmitRemittance(this);
+            // When the material is waiting for the manager, the remittance dialog opens in manager
+            // mode.
+            if (listMaterial.SelectMany(i => i.material).Single(m => m.id == currentMaterialId).status == MaterialStatus.ToManager)
+                windowStoreMaterialSubmitRemittance.isManager = true;
             windowStoreMaterialSubmitRemittance.currentMaterialId = currentMaterialId;
             windowStoreMaterialSubmitRemittance.ShowDialog();
             if (windowStoreMaterialSubmitRemittance.winResult.ok)
@@ -2061,14 +2064,14 @@ namespace FenlaTra
             // listInGroupMaterial holds every material of the selected material's activity. It is
             // passed to the status dialog so the whole group can be handled together.
             listInGroupMaterial = currentListActivity.material;
-            // The grid is rebuilt before rows are colored, which raises SelectionChanged again on
-            // the refreshed grid.
-            showMaterial();
-            foreach (DataGridRow i in dgvMaterial.Items)
+            foreach (var item in dgvMaterial.Items)
             {
                 // Group members are highlighted by comparing each row's id with the group. The id
-                // is read by reflection from the row item.
-                int itemId = (int)i.GetType().GetProperty("id").GetValue(i, null);
+                // is read by reflection from the row item; rows not yet generated are skipped.
+                int itemId = (int)item.GetType().GetProperty("id").GetValue(item, null);
+                var i = (DataGridRow)dgvMaterial.ItemContainerGenerator.ContainerFromItem(item);
+                if (i == null)
+                    continue;
                 if (listInGroupMaterial.Any(j => j.id == itemId))
                     i.Background = System.Windows.Media.Brushes.LightGreen;
                 else
