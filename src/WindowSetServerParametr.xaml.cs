@@ -50,13 +50,14 @@ namespace FenlaTra
                     catch
                     {
                         MessageBox.Show("مشکلی در اتصال به منبع به وجود آمده است");
+                        return;
                     }
                     finally
                     {
                         //Cleaning
                         keyConnection.Close();
                     }
-                    // Shown even when the inner write failed, since that catch does not return.
+                    // Shown only when the write succeeded; a failed write returns above.
                     MessageBox.Show("اطلاعات سرور ثبت شد.");
                     Close();
                 }
