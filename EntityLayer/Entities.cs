@@ -35,10 +35,8 @@ namespace EntityLayer
 
     public class EUserLog
     {
-        public int id { get; set; }
         public string computerName { get; set; }
         public string enterDate { get; set; }
-        public string exitDate { get; set; }
     }
 
     public class EPersonel
