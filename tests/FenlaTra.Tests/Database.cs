@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using ClosedXML.Excel;
 using Npgsql;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -39,6 +40,19 @@ namespace FenlaTra.Tests
             using var c = new NpgsqlConnection(PublicVariable.mainConnectionString);
             c.Open();
             return new NpgsqlCommand(sql, c).ExecuteScalar();
+        }
+
+        /// <summary>A workbook of the rows (the first is the header), as a user fills a template.</summary>
+        protected string Workbook(params object[][] rows)
+        {
+            string path = Path.Combine(Path.GetTempPath(), name + ".xlsx");
+            using var book = new XLWorkbook();
+            var sheet = book.AddWorksheet("s");
+            for (int r = 0; r < rows.Length; r++)
+                for (int c = 0; c < rows[r].Length; c++)
+                    sheet.Cell(r + 1, c + 1).Value = XLCellValue.FromObject(rows[r][c]);
+            book.SaveAs(path);
+            return path;
         }
 
         public void Dispose()

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using ClosedXML.Excel;
 
 namespace FenlaTra.Tests
 {
@@ -18,18 +16,6 @@ namespace FenlaTra.Tests
             new BContract().addContract(new EContract { code = code, title = "تعمیرات", amount = "1000", startDate = "1403/01/01", endtDate = "1403/12/29",
                 preNumber = "FS", dayUrgencyN = 30, dayUrgencyU = 10, dayUrgencyH = 5, dayUrgencyE = 2, costCenter = 2 }, employerId);
             return new BContract().readAll().Single(c => c.code == code);
-        }
-
-        private string Workbook(params object[][] rows)
-        {
-            string path = Path.Combine(Path.GetTempPath(), name + ".xlsx");
-            using var book = new XLWorkbook();
-            var sheet = book.AddWorksheet("s");
-            for (int r = 0; r < rows.Length; r++)
-                for (int c = 0; c < rows[r].Length; c++)
-                    sheet.Cell(r + 1, c + 1).Value = XLCellValue.FromObject(rows[r][c]);
-            book.SaveAs(path);
-            return path;
         }
 
         [Fact]

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using ClosedXML.Excel;
 using Stimulsoft.Report;
 
 namespace FenlaTra.Tests
@@ -97,20 +96,11 @@ namespace FenlaTra.Tests
         public void AnExcelImportSavesTheGoodRowsAndReportsTheBadOne()
         {
             Request();
-            string path = Path.Combine(Path.GetTempPath(), name + ".xlsx");
-            using (var book = new XLWorkbook())
-            {
-                var s = book.AddWorksheet("s");
-                s.Cell(1, 1).Value = "کد قرارداد";
-                object[][] rows = {
-                    new object[] { "C1", "E1", 1, 1, "", 1, "1403/01/07", "الف" },
-                    new object[] { "C1", "E2", 2, 4, "", "", "1403/01/08", "ب" },
-                    new object[] { "C1", "E3", 1, 9, "", 1, "1403/01/08", "ج" } };
-                for (int r = 0; r < rows.Length; r++)
-                    for (int c = 0; c < rows[r].Length; c++)
-                        s.Cell(r + 2, c + 1).Value = XLCellValue.FromObject(rows[r][c]);
-                book.SaveAs(path);
-            }
+            string path = Workbook(
+                new object[] { "کد قرارداد" },
+                new object[] { "C1", "E1", 1, 1, "", 1, "1403/01/07", "الف" },
+                new object[] { "C1", "E2", 2, 4, "", "", "1403/01/08", "ب" },
+                new object[] { "C1", "E3", 1, 9, "", 1, "1403/01/08", "ج" });
             Result res = new BExcelFile().createMultiRequest(new BExcelFile().loadRequestFromExcel(path), admin);
             Assert.True(res.ok);
             Assert.Equal(4, res.message.Split('\n').Length);
