@@ -200,7 +200,7 @@ namespace BusinessLogicLayer
             report.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Reports", "RunList.mrt"));
             report.Dictionary.Variables["date"].Value = PublicVariable.ToDayDate;
             report.Dictionary.Variables["activities"].Value = string.Join(Environment.NewLine, readAll(pageType.Run).Select(a =>
-                a.request.contract.preNumber + a.request.code.ToString("0000") + (a.request.beReturned != 0 ? "-" + a.request.beReturned : "") + " | " +
+                BRequest.displayCode(a.request.contract, a.request.code, a.request.beReturned) + " | " +
                 a.workshop.jobAction.name + " | " + a.workshop.activityStatment + " | " + a.workshop.executor?.name + " " + a.workshop.executor?.family + " | " +
                 a.workshop.action.Sum(x => x.hourlyDone) + "/" + a.workshop.hourlyForecast + " | " + a.workshop.status.workshopStatusToString()));
             return report;

@@ -119,6 +119,10 @@ namespace BusinessLogicLayer
         /// <summary>Every supply place with its categories.</summary>
         public List<ESupplyPlace> readSupplyPlace() => new BSupplyPlace().readAllSupplyPlace();
 
+        /// <summary>The code the windows show: pre-number, four-digit code and the return number after a dash.</summary>
+        internal static string displayCode(EContract contract, int code, int beReturned) =>
+            contract.preNumber + code.ToString("0000") + (beReturned != 0 ? "-" + beReturned : "");
+
         /// <summary>The days the contract allows for the urgency, counted from the enter date.</summary>
         private static string authorizedDate(EContract contract, urgency urgency, string enterDate)
         {
@@ -150,7 +154,7 @@ namespace BusinessLogicLayer
                     contractId, code, beReturned, (int)statusRequest.New, transfereeUserId > 0 ? (object)transfereeUserId : null, userId, request.employerCode ?? "",
                     (int)request.processType, (int)request.urgency, request.licenseCode ?? "", request.number, request.enterDate,
                     authorizedDate(contract, request.urgency, request.enterDate), request.descriptionRequest ?? "", request.active);
-                return Db.Ok("درخواست " + contract.preNumber + code.ToString("0000") + (beReturned != 0 ? "-" + beReturned : "") + " ثبت شد");
+                return Db.Ok("درخواست " + displayCode(contract, code, beReturned) + " ثبت شد");
             }
             catch (Exception ex)
             {
@@ -194,11 +198,9 @@ namespace BusinessLogicLayer
                     requestId > 0 ? (object)requestId : null, f.fileName, f.uploadDate, (int)f.fileGroup, f.fileData));
         }
 
-        private static Result setStatus(int requestId, statusRequest status, string message) =>
-            Db.Execute("UPDATE request SET status = $2 WHERE id = $1", requestId, (int)status) == 1 ? Db.Ok(message) : Db.Fail("درخواست پیدا نشد");
-
         public Result updateRequestEditStatus(int requestId, statusRequest status, int userId) =>
-            setStatus(requestId, status, "وضعیت درخواست به " + status.statusRequestToString() + " تغییر کرد");
+            Db.Execute("UPDATE request SET status = $2 WHERE id = $1", requestId, (int)status) == 1
+                ? Db.Ok("وضعیت درخواست به " + status.statusRequestToString() + " تغییر کرد") : Db.Fail("درخواست پیدا نشد");
 
         /// <summary>
         /// Stores the planner's scores. The planning list sorts by priorityNumber (their sum) plus
