@@ -15,7 +15,7 @@ namespace BusinessLogicLayer
             "(SELECT count(*) FROM activity a WHERE a.request_id = r.id AND a.status = " + (int)activityStatus.Done + ") AS done, " +
             "s.name AS s_name, s.family AS s_family, s.mobile AS s_mobile FROM request r LEFT JOIN supervisor s ON s.id = r.supervisor_id ";
 
-        // The statuses each tab lists; (pageType)14 lists every request.
+        // The statuses each tab lists; (pageType)14 lists every request, and a page with no list of its own reads allOpen.
         private static readonly Dictionary<pageType, statusRequest[]> tabs = new Dictionary<pageType, statusRequest[]>
         {
             { pageType.allOpen, Enum.GetValues(typeof(statusRequest)).Cast<statusRequest>().Where(s => s != statusRequest.SendToEmployer).ToArray() },
@@ -27,8 +27,10 @@ namespace BusinessLogicLayer
             { pageType.all, Enum.GetValues(typeof(statusRequest)).Cast<statusRequest>().ToArray() }
         };
 
-        private static T map<T>(DbDataReader r, Dictionary<int, EContract> contracts, Dictionary<int, EUser> users) where T : ERequest, new()
+        private static T map<T>(DbDataReader r, Dictionary<int, EContract> contracts, Dictionary<int, EUser> users, Dictionary<int, ESupervisor> supervisors) where T : ERequest, new()
         {
+            if (r.Int("supervisor_id") != 0 && !supervisors.ContainsKey(r.Int("supervisor_id")))
+                supervisors[r.Int("supervisor_id")] = new ESupervisor { id = r.Int("supervisor_id"), name = r.Str("s_name"), family = r.Str("s_family"), mobile = r.Str("s_mobile") };
             var request = new T
             {
                 id = r.Int("id"),
@@ -37,7 +39,7 @@ namespace BusinessLogicLayer
                 active = r.Bool("active"),
                 status = (statusRequest)r.Int("status"),
                 contract = contracts[r.Int("contract_id")],
-                supervisor = r.Int("supervisor_id") == 0 ? null : new ESupervisor { id = r.Int("supervisor_id"), name = r.Str("s_name"), family = r.Str("s_family"), mobile = r.Str("s_mobile") },
+                supervisor = supervisors.Find(r.Int("supervisor_id")),
                 transfereeUser = users.Find(r.Int("transferee_user_id")),
                 employerCode = r.Str("employer_code"),
                 processType = (processType)r.Int("process_type"),
@@ -62,7 +64,7 @@ namespace BusinessLogicLayer
 
         private static List<T> read<T>(string where, params object[] args) where T : ERequest, new()
         {
-            // Every request of one contract shares one EContract, so its employer is one object too.
+            // Every request of one contract shares one EContract, so its employer is one object too; so does a supervisor.
             var employers = new Dictionary<int, EEmployer>();
             var contracts = new BContract().readAll().ToDictionary(c => c.id, c =>
             {
@@ -71,14 +73,15 @@ namespace BusinessLogicLayer
                 return c;
             });
             var users = new BUser().readAll().ToDictionary(u => u.id);
-            return Db.Read(select + where, r => map<T>(r, contracts, users), args);
+            var supervisors = new Dictionary<int, ESupervisor>();
+            return Db.Read(select + where, r => map<T>(r, contracts, users, supervisors), args);
         }
 
         internal static Dictionary<int, ERequest> readByIds(int[] ids) => read<ERequest>("WHERE r.id = ANY($1)", ids).ToDictionary(r => r.id);
 
         /// <summary>The requests the tab lists.</summary>
         public List<ERequestTravel> readAll(pageType page, int userId) =>
-            read<ERequestTravel>("WHERE r.status = ANY($1) ORDER BY r.id", tabs[page].Select(s => (int)s).ToArray());
+            read<ERequestTravel>("WHERE r.status = ANY($1) ORDER BY r.id", (tabs.ContainsKey(page) ? tabs[page] : tabs[pageType.allOpen]).Select(s => (int)s).ToArray());
 
         /// <summary>The request with its planing (null when none), activities, notes and files.</summary>
         public ERequest readById(int id)
@@ -162,13 +165,17 @@ namespace BusinessLogicLayer
             }
         }
 
-        /// <summary>Stores what the reception form edits; code, return number, status and planing stay.</summary>
+        /// <summary>
+        /// Stores what the reception form edits; status and planing stay. On another contract the request takes
+        /// that contract's next code and is no longer a return; otherwise code and return number stay.
+        /// </summary>
         public Result updateRequestEditRecive(ERequest request, int userId, int contractId, int transfereeUserId)
         {
             try
             {
                 EContract contract = new BContract().readAll().Single(c => c.id == contractId);
-                int rows = Db.Execute("UPDATE request SET contract_id = $2, transferee_user_id = $3, employer_code = $4, process_type = $5, urgency = $6, license_code = $7, " +
+                int rows = Db.Execute("UPDATE request SET code = CASE WHEN contract_id = $2 THEN code ELSE (SELECT coalesce(max(code), 0) + 1 FROM request WHERE contract_id = $2) END, " +
+                    "be_returned = CASE WHEN contract_id = $2 THEN be_returned ELSE 0 END, contract_id = $2, transferee_user_id = $3, employer_code = $4, process_type = $5, urgency = $6, license_code = $7, " +
                     "number = $8, enter_date = $9, authorized_date = $10, description_request = $11, active = $12, finish_date = $13, status_send_to_employer = $14 WHERE id = $1",
                     request.id, contractId, transfereeUserId > 0 ? (object)transfereeUserId : null, request.employerCode ?? "", (int)request.processType, (int)request.urgency,
                     request.licenseCode ?? "", request.number, request.enterDate, authorizedDate(contract, request.urgency, request.enterDate),

@@ -64,6 +64,35 @@ namespace FenlaTra.Tests
         }
 
         [Fact]
+        public void AnEditOntoAnotherContractTakesItsNextCodeAndIsNoLongerAReturn()
+        {
+            ERequest first = Request();
+            ERequest back = Request(first.id);
+            EContract other = DefinitionTests.Contract(first.contract.employer.id, "C2");
+            Assert.True(new BRequest().addRequest(new ERequest { active = true, enterDate = "1403/01/06" }, admin, other.id, admin).ok);
+            var edit = new ERequest { id = back.id, active = true, processType = back.processType, urgency = back.urgency, enterDate = back.enterDate };
+            Assert.True(new BRequest().updateRequestEditRecive(edit, admin, other.id, admin).ok);
+            ERequest read = new BRequest().readById(back.id);
+            Assert.Equal((other.id, 2, 0), (read.contract.id, read.code, read.beReturned));
+        }
+
+        [Fact]
+        public void RequestsUnderOneSupervisorShareOneSupervisorObject()
+        {
+            Received();
+            Received();
+            Assert.Single(new BRequest().readAll(pageType.Prepare, admin).Select(i => i.supervisor).Distinct());
+        }
+
+        [Fact]
+        public void PagesWithoutARequestListReadTheOpenRequests()
+        {
+            Request();
+            foreach (var page in new[] { pageType.Run, pageType.BuyService, pageType.Material })
+                Assert.Single(new BRequest().readAll(page, admin));
+        }
+
+        [Fact]
         public void FinalReceptionStoresTheFormAndItsFileAndSendsTheRequestToPlanning()
         {
             ERequest r = Received();
