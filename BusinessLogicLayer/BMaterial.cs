@@ -50,11 +50,18 @@ namespace BusinessLogicLayer
                     save(c, t, "UPDATE material SET " + columns + " WHERE id = $1", m.id, m);
             });
 
+        /// <summary>Deletes the materials; an activity left with none goes too, with its prerequisite links.</summary>
         public Result deleteMaterials(List<EMaterial> materials, int userId) =>
             Db.Run(materials.Count + " مورد متریال حذف شد", (c, t) =>
             {
                 foreach (var m in materials)
-                    Db.Exec(c, t, "DELETE FROM material WHERE id = $1", m.id);
+                {
+                    object activityId = Db.Value(c, t, "DELETE FROM material WHERE id = $1 RETURNING activity_id", m.id);
+                    if (Convert.ToInt64(Db.Value(c, t, "SELECT count(*) FROM material WHERE activity_id = $1", activityId)) > 0)
+                        continue;
+                    Db.Exec(c, t, "DELETE FROM activity_prerequisite WHERE activity_id = $1 OR prerequisite_id = $1", activityId);
+                    Db.Exec(c, t, "DELETE FROM activity WHERE id = $1", activityId);
+                }
             });
         /// <summary>The store's own material: an activity of no request.</summary>
         public Result addStoreMaterials(EActivity activity, int userId) => addMaterials(new List<int> { 0 }, activity, userId);

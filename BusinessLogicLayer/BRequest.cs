@@ -22,7 +22,7 @@ namespace BusinessLogicLayer
             { pageType.Recieved, new[] { statusRequest.New, statusRequest.Builded } },
             { pageType.Prepare, new[] { statusRequest.WaitForPlaning, statusRequest.PriorityPlaning, statusRequest.Reject, statusRequest.OnTheSuspention } },
             { pageType.Propration, new[] { statusRequest.WaitForPreparation, statusRequest.InPreparation, statusRequest.Locked, statusRequest.OnTheSuspention,
-                statusRequest.ReturnFromQualityControl, statusRequest.ReadyToSendToEmployer } },
+                statusRequest.ReturnFromQualityControl, statusRequest.ReadyToSendToEmployer, statusRequest.InProccess } },
             { pageType.cost, new[] { statusRequest.InProccess, statusRequest.ReturnFromQualityControl, statusRequest.ReadyToSendToEmployer, statusRequest.SendToEmployer } },
             { pageType.all, Enum.GetValues(typeof(statusRequest)).Cast<statusRequest>().ToArray() }
         };

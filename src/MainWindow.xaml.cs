@@ -2191,6 +2191,7 @@ namespace FenlaTra
                 EActivity tempActivity = new EActivity();
                 tempActivity.activityType = activityType.Meterial;
                 tempActivity.material = window.newMaterials;
+                tempActivity.requireDate = window.pdtpRequireDateMaterial.SelectedDate.ToString();
                 Result tempResult = new Result();
                 tempResult = new BMaterial().addStoreMaterials(tempActivity, PublicVariable.gUserId);
                 message = tempResult.message;

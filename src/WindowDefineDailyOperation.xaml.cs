@@ -78,6 +78,13 @@ namespace FenlaTra
                 lblSumVacation.Text = vacation.ToString();
                 lblSumConsumed.Text = consumed.ToString();
             }
+            else
+            {
+                // A range or person with no rows empties the grid and the sums.
+                dgvDailyOperation.ItemsSource = null;
+                foreach (var sum in new[] { lblSumAbsent, lblSumDefult, lblSumDisposal, lblSumOverTime, lblSumPresent, lblSumVacation, lblSumConsumed })
+                    sum.Text = "0";
+            }
         }
 
         /// <summary>

@@ -101,6 +101,7 @@ namespace FenlaTra
         /// </summary>
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
+            pdtpDoneDate.SelectedDate = PersianDate.Parse(PublicVariable.ToDayDate);
             showWorkshop();
             showActions();
             fillActivityWorkshop();

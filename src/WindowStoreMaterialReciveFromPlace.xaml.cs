@@ -53,19 +53,18 @@ namespace FenlaTra
 
                 material.id = currentMaterialId;
                 // Thousands separators added while typing are stripped before conversion; an empty
-                // box would fail here.
-                material.transportAmount = Convert.ToInt64(txtTransportAmount.Text.Replace(",", ""));
-                material.totalAmount = Convert.ToInt64(txtFinalUnitAmount.Text.Replace(",", ""));
+                // box counts as 0.
+                material.transportAmount = (txtTransportAmount.Text == "" ? 0 : Convert.ToInt64(txtTransportAmount.Text.Replace(",", "")));
+                material.totalAmount = (txtFinalUnitAmount.Text == "" ? 0 : Convert.ToInt64(txtFinalUnitAmount.Text.Replace(",", "")));
                 material.costLocation = rbtnCostLocationEmployer.IsChecked.GetValueOrDefault() == true;
                 material.transferee = new EUser();
                 material.transferee.id = Convert.ToInt32(cmbTransferee.SelectedValue);
                 // The description entry uses the current user's id as its id.
                 material.description.Add(new EDescriptionParaph() { id = PublicVariable.gUserId, text = txtDescription.Text });
 
-                Result res = new Result();
-                res = new BMaterial().reciveFromPlace(material);
-                winParent.message = res.message;
-                if (res.ok) this.Close();
+                winResult = new BMaterial().reciveFromPlace(material);
+                winParent.message = winResult.message;
+                if (winResult.ok) this.Close();
             }
         }
         /// <summary>

@@ -108,10 +108,8 @@ namespace FenlaTra
         }
         void clearMaterial()
         {
-            // The default need-by date is three days after today. Setting it also refills
-            // txtDaysNeed through the date handler.
-            pdtpRequireDateMaterial.SelectedDate = PersianDate.Parse(PublicVariable.ToDayDate).AddDays(3);
             txtConsumerItemName.Text = "";
+            currentConsumerSelected = null;
             txtNumberMaterial.Text = "1";
             cmbUnitMaterial.SelectedIndex = -1;
             cmbUnitMaterial.SelectedItem = null;
@@ -191,6 +189,9 @@ namespace FenlaTra
         {
             readSupplyPlace();
             fillSupplyPlaceCategory();
+            // The default need-by date is three days after today, set once. Setting it also
+            // refills txtDaysNeed through the date handler.
+            pdtpRequireDateMaterial.SelectedDate = PersianDate.Parse(PublicVariable.ToDayDate).AddDays(3);
             clearMaterial();
             showMaterials();
             List<string> unit = new List<string>();

@@ -73,6 +73,22 @@ namespace FenlaTra.Tests
         }
 
         [Fact]
+        public void DeletingTheLastMaterialTakesItsActivityAndItsPrerequisiteLinks()
+        {
+            var (ids, job) = Prepared();
+            new BWorkshop().addActivityWorkshop(new List<int> { ids[0] }, Workshop(job), admin);
+            var one = new List<EMaterial> { new EMaterial { id = -1, technicalDescription = "پیچ", number = 10, unit = "عدد" } };
+            new BMaterial().addMaterials(new List<int> { ids[0] }, new EActivity { activityType = activityType.Meterial, material = one }, admin);
+            var activities = new BRequest().readById(ids[0]).activity;
+            new BActivity().updateActivityPreequist(activities[0].id, new List<int> { activities[1].id });
+            new BActivity().updateActivityPreequist(activities[1].id, new List<int> { activities[0].id });
+
+            Assert.True(new BMaterial().deleteMaterials(activities[1].material, admin).ok);
+            EActivity left = new BRequest().readById(ids[0]).activity.Single();
+            Assert.Equal((activityType.workShop, 0), (left.activityType, left.prerequisite.Count));
+        }
+
+        [Fact]
         public void PrerequisitesAreSetThenClearedToNone()
         {
             var (ids, job) = Prepared();

@@ -164,7 +164,7 @@ namespace FenlaTra.Tests
                 { statusRequest.PriorityPlaning, new[] { pageType.allOpen, pageType.Prepare } },
                 { statusRequest.OnTheSuspention, new[] { pageType.allOpen, pageType.Prepare, pageType.Propration } },
                 { statusRequest.InPreparation, new[] { pageType.allOpen, pageType.Propration } },
-                { statusRequest.InProccess, new[] { pageType.allOpen, pageType.cost } },
+                { statusRequest.InProccess, new[] { pageType.allOpen, pageType.Propration, pageType.cost } },
                 { statusRequest.SendToEmployer, new[] { pageType.cost } }
             };
             foreach (var e in expected)

@@ -74,7 +74,7 @@ namespace FenlaTra.Tests
         }
 
         [Fact]
-        public void TheRunListHoldsTheReferredActivitiesButNotASuspendedOneAndIsPrinted()
+        public void TheRunListHoldsTheReferredActivitiesButNotASuspendedOneUntilPreparationLiftsItAndIsPrinted()
         {
             var run = Referred();
             Assert.Equal(2, run.Count);
@@ -89,6 +89,13 @@ namespace FenlaTra.Tests
             report.Render();
             Assert.Contains("FS0001 | جوش قوس | جوش بدنه |", report.RenderedText);
             Assert.Contains("0/8 | منتظر اجرا", report.RenderedText);
+
+            // The preparation tab lists the request in process, and lifting the suspension there puts the activity back on the run list.
+            ERequestTravel listed = new BRequest().readAll(pageType.Propration, admin).Single(i => i.status == statusRequest.InProccess);
+            EActivity suspended = new BRequest().readById(listed.id).activity.Single(a => a.id == run[1].id);
+            Assert.Equal(activityStatus.Suspended, suspended.status);
+            Assert.True(new BActivity().updateDeSuspension(suspended.id, admin).ok);
+            Assert.Equal(2, new BActivity().readAll(pageType.Run).Count);
         }
     }
 }
