@@ -349,8 +349,8 @@ CREATE TABLE daily_operation (
     UNIQUE (personel_id, date)
 );
 
--- The first administrator: user name admin, password admin.
+-- The first administrator (type 1, Admin): user name admin, password admin.
 INSERT INTO personel (name, family, father) VALUES ('مدیر', 'سیستم', '-');
 INSERT INTO users (personel_id, user_name, password, type, profile, nonworkshopdaily, requestshow, contract, receiving, programing,
     preparation, running, buyservice, material, supplyplace, cost, statusreport, transportation, financial, report)
-VALUES (1, 'admin', 'admin', 0, true, true, true, true, true, true, true, true, true, true, true, true, true, true, true, true);
+VALUES (1, 'admin', 'admin', 1, true, true, true, true, true, true, true, true, true, true, true, true, true, true, true, true);

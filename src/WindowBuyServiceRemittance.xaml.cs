@@ -85,11 +85,10 @@ namespace FenlaTra
 
             if (isManager)
             {
-                // Assigns the stored object directly, which is not one of the combo's copied
-                // items.
-                cmbDonePlace.SelectedItem = currentActivityBuyService.buyService.donePlace;
+                // The done place stays as matched by id above; the payment method is matched by
+                // its stored name.
                 txtForecastAmount.Text = currentActivityBuyService.buyService.forecastAmount.ToString();
-                cmbPaymentMethode.SelectedItem = currentActivityBuyService.buyService.paymentMethod;
+                cmbPaymentMethode.SelectedItem = cmbPaymentMethode.Items.Cast<VolumeList>().FirstOrDefault(i => i.name == currentActivityBuyService.buyService.paymentMethod);
                 pdtpCommitmentDate.SelectedDate = currentActivityBuyService.buyService.issueRemittanceDate == null ? PersianCalendarWPF.PersianDate.Parse(PublicVariable.ToDayDate) : PersianCalendarWPF.PersianDate.Parse(currentActivityBuyService.buyService.issueRemittanceDate);
                 lblTitle.Content = "تایید حواله برون سپاری";
                 cmbDonePlace.IsEnabled = false;

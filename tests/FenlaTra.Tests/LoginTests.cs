@@ -15,7 +15,7 @@ namespace FenlaTra.Tests
             PublicVariable.mainConnectionString = CryptionAlgorithm.DecryptTextUsingUTF8(stored);
             Assert.Null(new BSetting().getSetting());
             EUser u = new BUser().findUser("admin", "admin");
-            Assert.Equal(userType.SystemAdmin, u.type);
+            Assert.Equal(userType.Admin, u.type);
             Assert.True(u.access.contract && u.access.report);
             Assert.Equal("مدیر", new BPersonel().readById(u.personel.id).name);
             Assert.True(new BUserLog().createLog(new EUserLog { computerName = "pc", enterDate = "1403/01/10-08:00:00" }, u.id).ok);
