@@ -29,8 +29,9 @@ namespace BusinessLogicLayer
 
         private static T map<T>(DbDataReader r, Dictionary<int, EContract> contracts, Dictionary<int, EUser> users, Dictionary<int, ESupervisor> supervisors) where T : ERequest, new()
         {
-            if (r.Int("supervisor_id") != 0 && !supervisors.ContainsKey(r.Int("supervisor_id")))
-                supervisors[r.Int("supervisor_id")] = new ESupervisor { id = r.Int("supervisor_id"), name = r.Str("s_name"), family = r.Str("s_family"), mobile = r.Str("s_mobile") };
+            int supervisorId = r.Int("supervisor_id");
+            if (supervisorId != 0 && !supervisors.ContainsKey(supervisorId))
+                supervisors[supervisorId] = new ESupervisor { id = supervisorId, name = r.Str("s_name"), family = r.Str("s_family"), mobile = r.Str("s_mobile") };
             var request = new T
             {
                 id = r.Int("id"),
@@ -39,7 +40,7 @@ namespace BusinessLogicLayer
                 active = r.Bool("active"),
                 status = (statusRequest)r.Int("status"),
                 contract = contracts[r.Int("contract_id")],
-                supervisor = supervisors.Find(r.Int("supervisor_id")),
+                supervisor = supervisors.Find(supervisorId),
                 transfereeUser = users.Find(r.Int("transferee_user_id")),
                 employerCode = r.Str("employer_code"),
                 processType = (processType)r.Int("process_type"),
@@ -174,12 +175,12 @@ namespace BusinessLogicLayer
             try
             {
                 EContract contract = new BContract().readAll().Single(c => c.id == contractId);
-                int rows = Db.Execute("UPDATE request SET code = CASE WHEN contract_id = $2 THEN code ELSE (SELECT coalesce(max(code), 0) + 1 FROM request WHERE contract_id = $2) END, " +
+                int rows = Db.Execute("UPDATE request SET code = CASE WHEN contract_id = $2 THEN code ELSE $15 END, " +
                     "be_returned = CASE WHEN contract_id = $2 THEN be_returned ELSE 0 END, contract_id = $2, transferee_user_id = $3, employer_code = $4, process_type = $5, urgency = $6, license_code = $7, " +
                     "number = $8, enter_date = $9, authorized_date = $10, description_request = $11, active = $12, finish_date = $13, status_send_to_employer = $14 WHERE id = $1",
                     request.id, contractId, transfereeUserId > 0 ? (object)transfereeUserId : null, request.employerCode ?? "", (int)request.processType, (int)request.urgency,
                     request.licenseCode ?? "", request.number, request.enterDate, authorizedDate(contract, request.urgency, request.enterDate),
-                    request.descriptionRequest ?? "", request.active, request.finishDate, request.statusSEndToEmployer);
+                    request.descriptionRequest ?? "", request.active, request.finishDate, request.statusSEndToEmployer, new BContract().getLastRequestCode(contractId));
                 return rows == 1 ? Db.Ok("درخواست ویرایش شد") : Db.Fail("درخواست پیدا نشد");
             }
             catch (Exception ex)
