@@ -307,16 +307,16 @@ namespace EntityLayer
         public string issueRemittanceDate { get; set; }
         public string confirmRemittanceDate { get; set; }
         public transportDevice transportDevice { get; set; }
-        public int transportDeviceNumber { get; set; }
+        public string transportDeviceNumber { get; set; }
         public string driverName { get; set; }
-        public long driverTel { get; set; }
-        public int sendAmount { get; set; }
+        public string driverTel { get; set; }
+        public long sendAmount { get; set; }
         public string contractDate { get; set; }
-        public int costContract { get; set; }
-        public int noContract { get; set; }
+        public long costContract { get; set; }
+        public string noContract { get; set; }
         public bool costLocation { get; set; }
         public int exitPermitNumber { get; set; }
-        public int finalAmount { get; set; }
+        public long finalAmount { get; set; }
         public string transferee { get; set; }
         public string doneDate { get; set; }
         public string deliveryDate { get; set; }

@@ -132,14 +132,15 @@ namespace FenlaTra
         /// </summary>
         private void txtDaysNeed_TextChanged(object sender, TextChangedEventArgs e)
         {
-            int days = txtDaysNeed.Text == "" ? 0 : Convert.ToInt32(txtDaysNeed.Text);
+            // Empty or unreadable text counts as 0 days.
+            long.TryParse(txtDaysNeed.Text, out long days);
             if (days > 365)
             {
                 days = 365;
                 txtDaysNeed.Text = "365";
             }
             // An empty box counts as 0 days, so clearing the text sets the required date to today.
-            pdtpRequireDateBuyService.SelectedDate = PersianDate.Parse(PublicVariable.ToDayDate).AddDays(days);
+            pdtpRequireDateBuyService.SelectedDate = PersianDate.Parse(PublicVariable.ToDayDate).AddDays((int)days);
         }
 
         /// <summary>
@@ -172,7 +173,7 @@ namespace FenlaTra
                 txtTechnicalDescriptionBuyService.Focus();
                 return;
             }
-            if (txtNumberBuyService.Text == "")
+            if (!int.TryParse(txtNumberBuyService.Text, out _))
             {
                 winParent.message = "تعداد لازم را بنویسید";
                 txtNumberBuyService.Focus();
@@ -185,7 +186,7 @@ namespace FenlaTra
                 return;
             }
             currentBuyService.technicalDescription = txtTechnicalDescriptionBuyService.Text;
-            // Reaching this line needs non-empty text, because of the check above, so the fallback
+            // Reaching this line needs a number, because of the check above, so the fallback
             // to 1 is never taken here. The PreviewTextInput filter lets only digits be typed.
             currentBuyService.no = txtNumberBuyService.Text == "" ? 1 : Convert.ToInt32(txtNumberBuyService.Text);
             currentBuyService.unit = cmbUnitBuyService.Text;

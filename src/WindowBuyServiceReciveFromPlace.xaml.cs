@@ -74,8 +74,7 @@ namespace FenlaTra
             {
                 EBuyService BuyService = new EBuyService();
                 BuyService.id = currentActivityBuyService.buyService.id;
-                // Convert.ToInt32 throws on values above int.MaxValue, e.g. "3,000,000,000".
-                BuyService.finalAmount = Convert.ToInt32(txtFinalAmount.Text.Replace(",", ""));
+                BuyService.finalAmount = Convert.ToInt64(txtFinalAmount.Text.Replace(",", ""));
 
                 int transfereeID = Convert.ToInt32(cmbTransferee.SelectedValue);
                 winResult = new BBuyService().reciveFromPlace(BuyService, txtDescription.Text, transfereeID, PublicVariable.gUserId);
@@ -102,8 +101,9 @@ namespace FenlaTra
             if (txtFinalAmount.Text != "")
             {
                 // Reformats as the user types, e.g. "12345" becomes "12,345"; the caret is then
-                // moved to the end.
-                txtFinalAmount.Text = string.Format("{0:#,##0}", double.Parse(txtFinalAmount.Text.Replace(",", "")));
+                // moved to the end. Pasted text skips the typing filter, so every non-digit is stripped.
+                string digits = Regex.Replace(txtFinalAmount.Text, "[^0-9]", "");
+                txtFinalAmount.Text = digits == "" ? "" : string.Format("{0:#,##0}", double.Parse(digits));
                 txtFinalAmount.SelectionStart = txtFinalAmount.Text.Length;
             }
         }

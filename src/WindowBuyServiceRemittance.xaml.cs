@@ -155,8 +155,7 @@ namespace FenlaTra
                 int _donePlaceId = Convert.ToInt32(cmbDonePlace.SelectedValue);
                 // After the check above SelectedIndex is never -1 here.
                 string _paymentMethod = cmbPaymentMethode.SelectedIndex == -1 ? "" : ((VolumeList)cmbPaymentMethode.SelectedItem).name;
-                // Parsed as long, so amounts above int range are accepted here, unlike the final
-                // amount screen.
+                // Parsed as long, so amounts above int range are accepted.
                 long _forecastAmount = Convert.ToInt64(txtForecastAmount.Text.Replace(",", ""));
 
                 winResult = new BBuyService().submitRemittance(currentActivityBuyService.buyService.id, _donePlaceId, _forecastAmount, _paymentMethod, PublicVariable.gUserId);
@@ -186,7 +185,9 @@ namespace FenlaTra
         {
             if (txtForecastAmount.Text != "")
             {
-                txtForecastAmount.Text = string.Format("{0:#,##0}", double.Parse(txtForecastAmount.Text.Replace(",", "")));
+                // Pasted text skips the typing filter, so every non-digit is stripped.
+                string digits = Regex.Replace(txtForecastAmount.Text, "[^0-9]", "");
+                txtForecastAmount.Text = digits == "" ? "" : string.Format("{0:#,##0}", double.Parse(digits));
                 txtForecastAmount.SelectionStart = txtForecastAmount.Text.Length;
             }
         }

@@ -99,13 +99,13 @@ namespace FenlaTra
             EBuyService eBuyService = new EBuyService() {
                 id= currentActivityBuyService.buyService.id,
                 transportDevice= Divert.indexTotransportDevice(cmbTransportDevice.SelectedIndex),
-                transportDeviceNumber= Convert.ToInt32(txtTransportDeviceNumber.Text),
+                transportDeviceNumber= txtTransportDeviceNumber.Text,
                 driverName= txtDriverName.Text,
-                driverTel= Convert.ToInt64(txtDriverTel.Text),
-                sendAmount= Convert.ToInt32(txtSendAmount.Text.Replace(",", "")),
+                driverTel= txtDriverTel.Text,
+                sendAmount= Convert.ToInt64(txtSendAmount.Text.Replace(",", "")),
                 contractDate= pdtpContractDate.SelectedDate.ToString(),
-                costContract= txtCostContract.Text == ""? 0:Convert.ToInt32(txtCostContract.Text.Replace(",", "")),
-                noContract= txtContractNo.Text == ""? 0 : Convert.ToInt32(txtContractNo.Text),
+                costContract= txtCostContract.Text == ""? 0:Convert.ToInt64(txtCostContract.Text.Replace(",", "")),
+                noContract= txtContractNo.Text,
                 costLocation= rbtnCostLocationEmployer.IsChecked.Value
             };
 
@@ -122,8 +122,10 @@ namespace FenlaTra
             if (txtSendAmount.Text != "")
             {
                 // Commas are stripped before parsing because this handler re-reads text it has
-                // already formatted, e.g. "1234567" becomes "1,234,567".
-                txtSendAmount.Text = string.Format("{0:#,##0}", double.Parse(txtSendAmount.Text.Replace(",", "")));
+                // already formatted, e.g. "1234567" becomes "1,234,567". Pasted text skips the
+                // typing filter, so every non-digit is stripped.
+                string digits = System.Text.RegularExpressions.Regex.Replace(txtSendAmount.Text, "[^0-9]", "");
+                txtSendAmount.Text = digits == "" ? "" : string.Format("{0:#,##0}", double.Parse(digits));
                 // Replacing Text moves the caret, so it is put back at the end for typing to
                 // continue.
                 txtSendAmount.SelectionStart = txtSendAmount.Text.Length;
@@ -134,15 +136,15 @@ namespace FenlaTra
         {
             if (txtCostContract.Text != "")
             {
-                txtCostContract.Text = string.Format("{0:#,##0}", double.Parse(txtCostContract.Text.Replace(",", "")));
+                string digits = System.Text.RegularExpressions.Regex.Replace(txtCostContract.Text, "[^0-9]", "");
+                txtCostContract.Text = digits == "" ? "" : string.Format("{0:#,##0}", double.Parse(digits));
                 txtCostContract.SelectionStart = txtCostContract.Text.Length;
             }
         }
 
         private void txtSendAmount_PreviewTextInput(object sender, TextCompositionEventArgs e)
         {
-            // Blocks any typed text holding a non-digit, so the comma formatting only ever sees
-            // digits.
+            // Blocks any typed text holding a non-digit.
             e.Handled = new System.Text.RegularExpressions.Regex("[^0-9]+").IsMatch(e.Text);
         }
 

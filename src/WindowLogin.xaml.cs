@@ -156,6 +156,9 @@ namespace FenlaTra
                 System.Windows.MessageBox.Show("ارتباط با سرور برقرار نیست");
                 btnLogin.IsEnabled = false;
             }
+            finally {
+                soft.Close();
+            }
         }
 
         private void Window_Closed(object sender, EventArgs e)

@@ -34,7 +34,16 @@ namespace FenlaTra
             string url = "https://updates.example/velvevio/update.xml";
             System.Net.ServicePointManager.Expect100Continue = true;
             System.Net.ServicePointManager.SecurityProtocol = SecurityProtocolType.Ssl3 | SecurityProtocolType.Tls | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12;
-            var reader = XDocument.Load(url);
+            XDocument reader;
+            try
+            {
+                reader = XDocument.Load(url);
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message);
+                return;
+            }
             foreach (var xe in reader.Descendants("version"))
             {
                 lblNewVersion.Content = xe.Value.ToString();
@@ -100,6 +109,7 @@ namespace FenlaTra
             {
                 MessageBox.Show(ex.Message);
                 Application.Current.Shutdown();
+                return;
             }
             finally
             {
@@ -150,6 +160,15 @@ namespace FenlaTra
 
         private void messageComplete(object sender, AsyncCompletedEventArgs e)
         {
+            // A failed download puts the backed-up program back in place
+            if (e.Error != null)
+            {
+                if (File.Exists(AppDomain.CurrentDomain.BaseDirectory + "\\FenlaTra.exe"))
+                    File.Delete(AppDomain.CurrentDomain.BaseDirectory + "\\FenlaTra.exe");
+                File.Move(AppDomain.CurrentDomain.BaseDirectory + "\\FenlaTra_Backup.exe", AppDomain.CurrentDomain.BaseDirectory + "\\FenlaTra.exe");
+                MessageBox.Show(e.Error.Message);
+                return;
+            }
             // Displays that file is downloaded
             MessageBox.Show("File Downloaded");
         }

@@ -32,16 +32,17 @@ namespace FenlaTra.Tests
             Assert.True(new BBuyService().confirmRemittance(id, true, "", admin).ok);
             Assert.Equal(BuyServiceStatus.SendToPlace, Read().status);
 
-            var send = new EBuyService { id = id, transportDevice = transportDevice.Truck, transportDeviceNumber = 12345, driverName = "کریم", driverTel = 9121234567,
-                sendAmount = 500, contractDate = "1403/01/11", costContract = 100, noContract = 7, costLocation = true };
+            var send = new EBuyService { id = id, transportDevice = transportDevice.Truck, transportDeviceNumber = "12ب345-67", driverName = "کریم", driverTel = "09121234567",
+                sendAmount = 3000000000, contractDate = "1403/01/11", costContract = 2500000000, noContract = "1403/7", costLocation = true };
             Assert.True(new BBuyService().sendToPlace(send, admin).ok);
             b = Read();
-            Assert.Equal((BuyServiceStatus.ReciveAfterSendToPlace, transportDevice.Truck, 9121234567L, "1403/01/11", true), (b.status, b.transportDevice, b.driverTel, b.contractDate, b.costLocation));
+            Assert.Equal((BuyServiceStatus.ReciveAfterSendToPlace, transportDevice.Truck, "12ب345-67", "09121234567", 3000000000L, 2500000000L, "1403/7", "1403/01/11", true),
+                (b.status, b.transportDevice, b.transportDeviceNumber, b.driverTel, b.sendAmount, b.costContract, b.noContract, b.contractDate, b.costLocation));
             Assert.Equal(1, new BSupplyPlace().readAllSupplyPlace().Single().doNumber);
 
-            Assert.True(new BBuyService().reciveFromPlace(new EBuyService { id = id, finalAmount = 95000 }, "سالم", admin, admin).ok);
+            Assert.True(new BBuyService().reciveFromPlace(new EBuyService { id = id, finalAmount = 3200000000 }, "سالم", admin, admin).ok);
             b = Read();
-            Assert.Equal((BuyServiceStatus.Done, 95000, "مدیر سیستم", "1403/01/10"), (b.status, b.finalAmount, b.transferee, b.doneDate));
+            Assert.Equal((BuyServiceStatus.Done, 3200000000L, "مدیر سیستم", "1403/01/10"), (b.status, b.finalAmount, b.transferee, b.doneDate));
             Assert.Equal((0, 1), (new BSupplyPlace().readAllSupplyPlace().Single().doNumber, new BSupplyPlace().readAllSupplyPlace().Single().finalNumber));
         }
 
