@@ -225,8 +225,8 @@ namespace BusinessLogicLayer
             });
 
         /// <summary>The commitment date and the estimate amount of a prioritised request.</summary>
-        public Result updateCommitAmount(string commitmentDate, int amount, int requestId, int userId) =>
-            Db.Execute("UPDATE planing SET commitment_date = $2, estimate_amount = $3 WHERE request_id = $1", requestId, commitmentDate, (long)amount) == 1
+        public Result updateCommitAmount(string commitmentDate, long amount, int requestId, int userId) =>
+            Db.Execute("UPDATE planing SET commitment_date = $2, estimate_amount = $3 WHERE request_id = $1", requestId, commitmentDate, amount) == 1
                 ? Db.Ok("تعهد درخواست ثبت شد") : Db.Fail("ابتدا اولویت درخواست را تنظیم کنید");
 
         /// <summary>Refers the request to its preparer; it then waits for preparation.</summary>

@@ -154,7 +154,7 @@ namespace FenlaTra
             // id 0.
             if (cmbProficiency.SelectedIndex == -1)
                 cmbProficiency.Focus();
-            else if (txtHourlyForecast.Text == "")
+            else if (!int.TryParse(txtHourlyForecast.Text, out _))
             {
                 winParent.message = "نفر ساعت را مشخص کنید";
                 txtHourlyForecast.Focus();
@@ -176,8 +176,7 @@ namespace FenlaTra
                     currentWorkshop.executor = new EPersonel();
                     currentWorkshop.executor.id = Convert.ToInt32(cmbPersonelProposal.SelectedValue);
                 }
-                // Only digits can be typed, but a value past int range or pasted text makes this
-                // conversion throw.
+                // The check above lets only a number that fits an int reach this conversion.
                 currentWorkshop.hourlyForecast = Convert.ToInt32(txtHourlyForecast.Text);
                 currentWorkshop.toolDescription = txtToolDescription.Text;
                 currentWorkshop.activityStatment = txtActivityStatment.Text;

@@ -341,7 +341,13 @@ namespace FenlaTra
                                         addRequest.licenseCode = txtLicenseCode.Text;
                                         addRequest.urgency = (Definitions.urgency)cmbUrgency.SelectedValue;
                                         // Digits only are typed here, but paste is not filtered,
-                                        // so non-numeric text can still reach Convert.ToInt32.
+                                        // so text that is not an int stops the save.
+                                        if (txtNumber.Text != "" && !int.TryParse(txtNumber.Text, out _))
+                                        {
+                                            winParent.message = "فیلدها را بررسی کنید";
+                                            txtNumber.Focus();
+                                            return;
+                                        }
                                         if (txtNumber.Text != "")
                                             addRequest.number = Convert.ToInt32(txtNumber.Text);
                                         addRequest.enterDate = pdtEnterDate.SelectedDate.ToString();
@@ -395,10 +401,9 @@ namespace FenlaTra
             // is cleared.
             var request = listRequest.Where(i => i.id == currentRequestId).Single();
             txtPreCode.Text = request.contract.preNumber + request.code.ToString("0000") + "-" + new BusinessLogicLayer.BContract().getLastReturnRequestCode(currentRequestId);
-            // Sets an EContract instance while the items are VolumeList objects, so this selection
-            // matches no item; disabling the combo stops the contract from being changed
-            // afterwards.
-            cmbContractCode.SelectedItem = request.contract;
+            // Selects the follow-up's contract by id, as the items are VolumeList objects;
+            // disabling the combo stops the contract from being changed afterwards.
+            cmbContractCode.SelectedValue = request.contract.id;
             cmbContractCode.IsEnabled = false;
         }
 

@@ -139,9 +139,9 @@ namespace FenlaTra
                 if (win._resultOk)
                 {
                     EAtachFile file = new EAtachFile();
-                    // With 0 files the id is -1, and with 2 files it is -3. The id is never 0, so
-                    // it never reads as "no selection".
-                    file.id = listNewFile.Count * -1 - 1;
+                    // The id is one below the lowest new id (-1 for the first file), so it stays
+                    // unique after a removal and is never 0, which reads as "no selection".
+                    file.id = listNewFile.Count == 0 ? -1 : listNewFile.Min(i => i.id) - 1;
                     file.uploadDate = PublicVariable.ToDayDate;
                     // Keeps only the text after the last backslash.
                     var FileName = myFileDialog.FileName.Split('\\');

@@ -76,13 +76,14 @@ namespace FenlaTra
         {
             if (txtTransportAmount.Text != "")
             {
-                txtTransportAmount.Text = string.Format("{0:#,##0}", double.Parse(txtTransportAmount.Text.Replace(",", "")));
+                // Pasted text skips the typing filter, so every non-digit is stripped.
+                string digits = Regex.Replace(txtTransportAmount.Text, "[^0-9]", "");
+                txtTransportAmount.Text = digits == "" ? "" : string.Format("{0:#,##0}", double.Parse(digits));
                 txtTransportAmount.SelectionStart = txtTransportAmount.Text.Length;
             }
         }
         /// <summary>
-        /// Rejects any typed character that is not a digit, so the TextChanged parse sees only
-        /// digits and commas; pasted text is not checked here.
+        /// Rejects any typed character that is not a digit; pasted text is not checked here.
         /// </summary>
         private void txtTransportAmount_PreviewTextInput(object sender, TextCompositionEventArgs e)
         {
@@ -96,7 +97,8 @@ namespace FenlaTra
         {
             if (txtFinalUnitAmount.Text != "")
             {
-                txtFinalUnitAmount.Text = string.Format("{0:#,##0}", double.Parse(txtFinalUnitAmount.Text.Replace(",", "")));
+                string digits = Regex.Replace(txtFinalUnitAmount.Text, "[^0-9]", "");
+                txtFinalUnitAmount.Text = digits == "" ? "" : string.Format("{0:#,##0}", double.Parse(digits));
                 txtFinalUnitAmount.SelectionStart = txtFinalUnitAmount.Text.Length;
             }
         }

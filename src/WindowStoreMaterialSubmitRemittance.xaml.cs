@@ -124,8 +124,10 @@ namespace FenlaTra
             if (txtForecastAmount.Text != "")
             {
                 // This reformats with thousands separators, so "50000" shows as "50,000". Any code
-                // that reads this value has to strip the commas first.
-                txtForecastAmount.Text = string.Format("{0:#,##0}", double.Parse(txtForecastAmount.Text.Replace(",", "")));
+                // that reads this value has to strip the commas first. Pasted text skips the typing
+                // filter, so every non-digit is stripped.
+                string digits = Regex.Replace(txtForecastAmount.Text, "[^0-9]", "");
+                txtForecastAmount.Text = digits == "" ? "" : string.Format("{0:#,##0}", double.Parse(digits));
                 // The caret is moved to the end because replacing Text resets it mid-typing.
                 txtForecastAmount.SelectionStart = txtForecastAmount.Text.Length;
             }
@@ -133,7 +135,7 @@ namespace FenlaTra
 
         private void txtForecastAmount_PreviewTextInput(object sender, TextCompositionEventArgs e)
         {
-            // Digits only, so the Parse in TextChanged gets nothing but digits and commas.
+            // Digits only.
             e.Handled = new Regex("[^0-9]+").IsMatch(e.Text);
         }
     }

@@ -238,10 +238,9 @@ namespace FenlaTra
 
         private void txtDaysNeed_TextChanged(object sender, TextChangedEventArgs e)
         {
-            // Empty text counts as 0 days. Values above 365 are clipped to 365 and written back to
-            // the box. The preview handler lets only digits in, so the conversion sees digits
-            // only.
-            int days = txtDaysNeed.Text == "" ? 0 : Convert.ToInt32(txtDaysNeed.Text);
+            // Empty or unreadable text counts as 0 days. Values above 365 are clipped to 365 and
+            // written back to the box.
+            long.TryParse(txtDaysNeed.Text, out long days);
             if (days > 365)
             {
                 days = 365;
@@ -249,7 +248,7 @@ namespace FenlaTra
             }
             // Setting the date raises SelectedDateChanged, which writes the day count back into
             // this box. The two handlers keep each other in step.
-            pdtpRequireDateMaterial.SelectedDate = PersianDate.Parse(PublicVariable.ToDayDate).AddDays(days);
+            pdtpRequireDateMaterial.SelectedDate = PersianDate.Parse(PublicVariable.ToDayDate).AddDays((int)days);
         }
 
         private void pdtpRequireDateMaterial_SelectedDateChanged(object sender, RoutedEventArgs e)
@@ -305,7 +304,7 @@ namespace FenlaTra
                 txtTechnicalDescriptionMaterial.Focus();
                 return;
             }
-            if (txtNumberMaterial.Text == "")
+            if (!int.TryParse(txtNumberMaterial.Text, out _))
             {
                 winParent.message = "تعدا لازم را بنویسید";
                 txtNumberMaterial.Focus();
@@ -345,10 +344,10 @@ namespace FenlaTra
             // edit mode. Save, delete and remove-item all read this same flag.
             if (Convert.ToInt32(btnEditMaterial.Tag) == 0)//حالت ثبت
             {
-                // A new row gets a negative id from the count of new rows (empty list gives -1,
-                // two rows give -3). This keeps it apart from stored rows and lets the grid find
-                // it by id.
-                material.id = newMaterials.Count * -1 - 1;
+                // A new row gets a negative id one below the lowest new id (-1 for the first), so
+                // it stays apart from stored rows and from the other new rows after a deletion,
+                // and the grid finds it by id.
+                material.id = newMaterials.Count == 0 ? -1 : newMaterials.Min(i => i.id) - 1;
                 newMaterials.Add(material);
             }
             else if (Convert.ToInt32(btnEditMaterial.Tag) == 1)//حالت ویرایش
@@ -385,6 +384,7 @@ namespace FenlaTra
                     temp.supplyPlaceCategory = material.supplyPlaceCategory;
                     temp.supplyPlace = material.supplyPlace;
                     temp.employerSupply = material.employerSupply;
+                    temp.picture = material.picture;
                 }
                 // Goes back to add mode after saving an edit.
                 btnEditMaterial.Tag = 0;
@@ -488,38 +488,26 @@ namespace FenlaTra
 
         private void btnDelMaterialNAme_Click(object sender, RoutedEventArgs e)
         {
-            // Removing the consumer item only works in edit mode, on the row picked in the grid.
+            // Removing the consumer item only works in edit mode, on the row under edit, which has
+            // to be the row picked in the grid.
             if (Convert.ToInt32(btnEditMaterial.Tag) == 1)//حالت ویرایش
             {
                 EMaterial material = getCurrentMaterial();
-                if (material == null)
+                if (material == null || material.id != currentEditMaterialId)
                 {
                     return;
                 }
                 currentEditMaterialId = material.id;
                 txtConsumerItemName.Text = "";
                 currentConsumerSelected = null;
-                // The item is cleared on the listed material itself. The row then moves to
-                // editOldMaterials so the change is returned on save.
+                // The item is cleared on the listed material itself. A stored row then moves to
+                // editOldMaterials so the change is returned on save; a new row stays new.
                 material.consumerItem = null;
                 IEnumerable<EMaterial> list = oldMaterials.Where(i => i.id == currentEditMaterialId);
                 if (list.Count() == 1)
                 {
                     editOldMaterials.Add(list.Single());
                     oldMaterials.Remove(list.Single());
-                }
-                else
-                {
-                    list = newMaterials.Where(i => i.id == currentEditMaterialId);
-                    if(list.Count() == 1)
-                    {
-                        editOldMaterials.Add(list.Single());
-                        newMaterials.Remove(list.Single());
-                    }
-                    else
-                    {
-                        list = editOldMaterials.Where(i => i.id == currentEditMaterialId);
-                    }
                 }
                 showMaterials();
             }

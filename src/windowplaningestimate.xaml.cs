@@ -46,7 +46,7 @@ namespace FenlaTra {
                     winParent.message = "لطفا اولویت های درخواست را تنظیم کنید";
                     return;
                 }
-                if (!okDate && Divert.differentDate(commitmentDate, PublicVariable.ToDayDate) <= 0)  {
+                if (Divert.differentDate(commitmentDate, PublicVariable.ToDayDate) <= 0)  {
                      winParent.message = " تاریخ تعهد نمی تواند قبل از امروز باشد";
                     return;
                 }
@@ -58,7 +58,7 @@ namespace FenlaTra {
                     return;
                 }
                 okDate = false;
-                winResult = new BRequest().updateCommitAmount(commitmentDate, Convert.ToInt32(txtEstimateAmount.Text.Replace(",", "")), currentRequest.id , PublicVariable.gUserId);
+                winResult = new BRequest().updateCommitAmount(commitmentDate, Convert.ToInt64(txtEstimateAmount.Text.Replace(",", "")), currentRequest.id , PublicVariable.gUserId);
                 if (winResult.ok) {
                     winParent.message = winResult.message;
                     Close();
@@ -67,12 +67,13 @@ namespace FenlaTra {
         }
 
         private void txtDaysNeed_TextChanged(object sender, TextChangedEventArgs e) {
-            int days = txtDaysNeed.Text == "" ? 0 : Convert.ToInt32(txtDaysNeed.Text);
+            // Empty or unreadable text counts as 0 days.
+            long.TryParse(txtDaysNeed.Text, out long days);
             if (days > 365) {
                 days = 365;
                 txtDaysNeed.Text = "365";
             }
-            pdtpCommitmentDate.SelectedDate = PersianDate.Parse(PublicVariable.ToDayDate).AddDays(days);
+            pdtpCommitmentDate.SelectedDate = PersianDate.Parse(PublicVariable.ToDayDate).AddDays((int)days);
         }
 
         private void pdtpCommitmentDate_SelectedDateChanged(object sender, RoutedEventArgs e) {
@@ -82,9 +83,10 @@ namespace FenlaTra {
 
         private void txtEstimateAmount_TextChanged(object sender, TextChangedEventArgs e) {
 			if (txtEstimateAmount.Text != "") {
-				double amount = double.Parse(txtEstimateAmount.Text.Replace(",", ""));
+				// Pasted text skips the typing filter, so every non-digit is stripped.
+				string digits = System.Text.RegularExpressions.Regex.Replace(txtEstimateAmount.Text, "[^0-9]", "");
 
-				txtEstimateAmount.Text = string.Format("{0:#,##0}", amount);
+				txtEstimateAmount.Text = digits == "" ? "" : string.Format("{0:#,##0}", double.Parse(digits));
 				txtEstimateAmount.SelectionStart = txtEstimateAmount.Text.Length;
 			}
 		}

@@ -31,9 +31,9 @@ namespace FenlaTra.Tests
             Assert.Equal((statusRequest.PriorityPlaning, 650, 200), (listed.status, listed.priorityNumber, listed.priorityTiming));
             Assert.Equal(0, new BRequest().readById(r.id).planing.estimateAmount);
 
-            Assert.True(new BRequest().updateCommitAmount("1403/01/12", 5000, r.id, admin).ok);
+            Assert.True(new BRequest().updateCommitAmount("1403/01/12", 3000000000, r.id, admin).ok);
             EPlaning p = new BRequest().readById(r.id).planing;
-            Assert.Equal(("1403/01/12", 5000L), (p.commitmentDate, p.estimateAmount));
+            Assert.Equal(("1403/01/12", 3000000000L), (p.commitmentDate, p.estimateAmount));
 
             r = Referred();
             Assert.Equal((statusRequest.WaitForPreparation, admin), (r.status, r.planing.preparer.id));
