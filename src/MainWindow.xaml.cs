@@ -1838,6 +1838,7 @@ namespace FenlaTra
             {
                 WindowRunWorkshopHuorlySet windowRunWorkshopHuorlySet = new WindowRunWorkshopHuorlySet(this);
                 windowRunWorkshopHuorlySet.currentActivityId = currentActivity.id;
+                windowRunWorkshopHuorlySet.currentRequestId = currentActivity.request.id;
                 windowRunWorkshopHuorlySet.ShowDialog();
                 readRequestRun();
                 showActivityRun();

@@ -21,7 +21,7 @@ namespace FenlaTra
         /// Replaced by the owner passed to the constructor; the results of the save are shown
         /// through this window's message.
         /// </summary>
-        private MainWindow winParent = new MainWindow();
+        private MainWindow winParent;
         /// <summary>
         /// The caller reads this after the dialog closes; it stays ok = false unless a save
         /// succeeds.

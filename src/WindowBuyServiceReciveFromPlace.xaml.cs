@@ -20,7 +20,7 @@ namespace FenlaTra
         /// <summary>
         /// Replaced by the constructor argument; messages go to the parent's message property.
         /// </summary>
-        private MainWindow winParent = new MainWindow();
+        private MainWindow winParent;
         public EntityLayer.Result winResult = new Result();
 
         public EntityLayer.EActivity currentActivityBuyService { get; set; } = new EActivity();

@@ -18,7 +18,7 @@ namespace FenlaTra
     public partial class WindowBuyServiceRemittance : Window
     {
         List<ESupplyPlace> listSupplyPlace = new List<ESupplyPlace>();
-        private MainWindow winParent = new MainWindow();
+        private MainWindow winParent;
         public EntityLayer.Result winResult = new Result();
         public bool isManager;
 

@@ -14,7 +14,7 @@ namespace FenlaTra
     /// </summary>
     public partial class WindowBuyServiceSendToPlace : System.Windows.Window
     {
-        private MainWindow winParent = new MainWindow();
+        private MainWindow winParent;
         public Result winResult = new Result();
         public EActivity currentActivityBuyService { get; set; } = new EActivity();
 

@@ -13,7 +13,7 @@ namespace FenlaTra
     /// </summary>
     public partial class WindowDefineConsumerItem : Window
     {
-        private MainWindow winParent = new MainWindow();
+        private MainWindow winParent;
         public Result winResult = new Result();
         public EConsumerItem consumerItemSelected = new EConsumerItem();
 
@@ -278,12 +278,12 @@ namespace FenlaTra
                 winParent.message = "ابعاد قطعه را بنویسید";
                 return;
             }
-            if (txtPrice.Text == "")
+            if (!long.TryParse(txtPrice.Text, out _))
             {
                 winParent.message = "قیمت قطعه را بنویسید";
                 return;
             }
-            if (txtFactorNumber.Text == "")
+            if (!int.TryParse(txtFactorNumber.Text, out _))
             {
                 winParent.message = "شماره فاکتور قطعه را بنویسید";
                 return;
@@ -294,8 +294,8 @@ namespace FenlaTra
             consumerItem.category.id = categoryId;
             consumerItem.specification = txtSpecification.Text;
             consumerItem.demensions = txtDemensions.Text;
-            // Convert throws on non-numeric text or on values outside the Int64 range for price
-            // and the Int32 range for the invoice number. Only empty fields are checked above.
+            // The checks above let only numbers in the Int64 range for price and the Int32 range
+            // for the invoice number reach these conversions.
             consumerItem.price = Convert.ToInt64(txtPrice.Text);
             consumerItem.factorNumber = Convert.ToInt32(txtFactorNumber.Text);
             // The buy date is stored as the picker's string form, and btnEdit_Click reads it back

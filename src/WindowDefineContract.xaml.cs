@@ -22,7 +22,7 @@ namespace FenlaTra
         /// before FillContract.
         /// </summary>
         int currentEditContractId;
-        MainWindow winParent = new MainWindow();
+        MainWindow winParent;
         List<EEmployer> listEmployer = new List<EEmployer>();
         List<EContract> listContact = new List<EContract>();
 
@@ -254,19 +254,19 @@ namespace FenlaTra
                 {
                     check = false; txtPreNumber.Focus();
                 }
-                else if (txtUrgencyN.Text == "")
+                else if (!byte.TryParse(txtUrgencyN.Text, out _))
                 {
                     check = false; txtUrgencyN.Focus();
                 }
-                else if (txtUrgencyU.Text == "")
+                else if (!byte.TryParse(txtUrgencyU.Text, out _))
                 {
                     check = false; txtUrgencyU.Focus();
                 }
-                else if (txtUrgencyH.Text == "")
+                else if (!byte.TryParse(txtUrgencyH.Text, out _))
                 {
                     check = false; txtUrgencyH.Focus();
                 }
-                else if (txtUrgencyE.Text == "")
+                else if (!byte.TryParse(txtUrgencyE.Text, out _))
                 {
                     check = false; txtUrgencyE.Focus();
                 }
@@ -282,8 +282,7 @@ namespace FenlaTra
                     contract.startDate = pdtpStartDate.SelectedDate.ToString();
                     contract.endtDate = pdtpEndDate.SelectedDate.ToString();
                     contract.preNumber = txtPreNumber.Text;
-                    // Each urgency value must fit a byte (0 to 255). Text such as "300" makes
-                    // Convert.ToByte throw an OverflowException.
+                    // Each urgency value fits a byte (0 to 255); the checks above stop anything else.
                     contract.dayUrgencyN = Convert.ToByte(txtUrgencyN.Text);
                     contract.dayUrgencyU = Convert.ToByte(txtUrgencyU.Text);
                     contract.dayUrgencyH = Convert.ToByte(txtUrgencyH.Text);

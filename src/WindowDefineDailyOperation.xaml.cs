@@ -13,7 +13,7 @@ namespace FenlaTra
 {
     public partial class WindowDefineDailyOperation : Window
     {
-        MainWindow winParent = new MainWindow();
+        MainWindow winParent;
         List<EDailyOperation> listDailyOperation = new List<EDailyOperation>();
         int currentDailyOperationId = 0;
 
@@ -90,7 +90,7 @@ namespace FenlaTra
         /// <summary>
         /// Checks one day's entry against its required hours and turns the label of each failing
         /// field red. The colours are reset first so that only the current failures stay red. Empty
-        /// boxes count as zero.
+        /// or unreadable boxes count as zero.
         /// </summary>
         private bool isValidate(bool isSave)
         {
@@ -99,11 +99,11 @@ namespace FenlaTra
             lblVacation.Foreground = Brushes.Black;
             lblAbsent.Foreground = Brushes.Black;
 
-            int defult = txtDefult.Text == "" ? 0 : Convert.ToInt32(txtDefult.Text);
-            int vacation = txtVacation.Text == "" ? 0 : Convert.ToInt32(txtVacation.Text);
-            int overTime = txtOverTime.Text == "" ? 0 : Convert.ToInt32(txtOverTime.Text);
-            int disposal = txtDisposal.Text == "" ? 0 : Convert.ToInt32(txtDisposal.Text);
-            int absent = txtAbsent.Text == "" ? 0 : Convert.ToInt32(txtAbsent.Text);
+            int.TryParse(txtDefult.Text, out int defult);
+            int.TryParse(txtVacation.Text, out int vacation);
+            int.TryParse(txtOverTime.Text, out int overTime);
+            int.TryParse(txtDisposal.Text, out int disposal);
+            int.TryParse(txtAbsent.Text, out int absent);
 
             bool isOk = true;
 
@@ -226,14 +226,14 @@ namespace FenlaTra
                     return;
 
                 // The update carries only the id and the four editable values. Required hours are
-                // not sent, and the id comes from the row selected at save time.
+                // not sent, and the id is that of the row loaded for editing.
                 EDailyOperation dailyOperation = new EDailyOperation();
-                int absent = txtAbsent.Text == "" ? 0 : Convert.ToInt32(txtAbsent.Text);
-                int vacation = txtVacation.Text == "" ? 0 : Convert.ToInt32(txtVacation.Text);
-                int overTime = txtOverTime.Text == "" ? 0 : Convert.ToInt32(txtOverTime.Text);
-                int disposal = txtDisposal.Text == "" ? 0 : Convert.ToInt32(txtDisposal.Text);
+                int.TryParse(txtAbsent.Text, out int absent);
+                int.TryParse(txtVacation.Text, out int vacation);
+                int.TryParse(txtOverTime.Text, out int overTime);
+                int.TryParse(txtDisposal.Text, out int disposal);
 
-                dailyOperation.id = currentDailyOperation.id;
+                dailyOperation.id = currentDailyOperationId;
                 dailyOperation.vacation = vacation;
                 dailyOperation.overtime = overTime;
                 dailyOperation.disposal = disposal;

@@ -11,7 +11,7 @@ namespace FenlaTra
 {
     public partial class WindowDefineEmployer : Window
     {
-        MainWindow winParent = new MainWindow();
+        MainWindow winParent;
         List<EEmployer> listEmployer = new List<EEmployer>();
         int currentEditEmployerId = 0;
 

@@ -14,7 +14,7 @@ namespace FenlaTra
     {
         #region Global
             
-            public MainWindow winParent = new MainWindow();
+            public MainWindow winParent;
             public EntityLayer.Result winResult { get; set; } = new EntityLayer.Result();
             EntityLayer.EJob currentJobSelected;
             List<EntityLayer.EJob> listJob = new List<EntityLayer.EJob>();
@@ -251,12 +251,13 @@ namespace FenlaTra
 
             private void btnSubJobAdd_Click(object sender, RoutedEventArgs e)
             {
-                currentJobSelected = getCurrentJob();
-                if (currentJobSelected == null)
+                // The parent is kept apart from currentJobSelected, which an open edit still needs.
+                EntityLayer.EJob parentJob = getCurrentJob();
+                if (parentJob == null)
                 {
                     winParent.message = " لطفا یک تخصص را انتخاب کنید ";
                 }
-                else saveJob(currentJobSelected.id,false, true);
+                else saveJob(parentJob.id,false, parentJob.type);
             }
 
 

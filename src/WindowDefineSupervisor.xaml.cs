@@ -14,7 +14,7 @@ namespace FenlaTra
     public partial class WindowDefineSupervisor : Window
     {
         #region Global
-        MainWindow winParent = new MainWindow();
+        MainWindow winParent;
         List<EntityLayer.EEmployer> listEmployer = new List<EntityLayer.EEmployer>();
         List<EntityLayer.ESupervisor> listSupervisor = new List<EntityLayer.ESupervisor>();
         int currentEditSupervisorId;
@@ -197,10 +197,11 @@ namespace FenlaTra
 
             private void cmbEmployer_SelectionChanged(object sender, SelectionChangedEventArgs e)
             {
-                // SelectedValue is null when the selection is cleared, and Convert returns 0 for
-                // null.
+                // SelectedValue is null when the selection is cleared, as when fillEmployer refills
+                // the list; the grid is then left for the caller to refresh.
                 int employerId = Convert.ToInt32(cmbEmployer.SelectedValue);
-                showSupervisor(employerId);
+                if (cmbEmployer.SelectedIndex != -1)
+                    showSupervisor(employerId);
             }
 
 

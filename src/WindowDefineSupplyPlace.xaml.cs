@@ -15,7 +15,7 @@ namespace FenlaTra
     /// </summary>
     public partial class WindowDefineSupplyPlace : Window
     {
-        private MainWindow winParent = new MainWindow();
+        private MainWindow winParent;
         private Result winResult = new Result();
         private List<ESupplyCategory> listCategory = new List<ESupplyCategory>();
         private List<int> supplyCategoryIds = new List<int>();

@@ -13,7 +13,7 @@ namespace FenlaTra
 {
     public partial class WindowDefineWorkingCalendar : Window
     {
-        private MainWindow winParent = new MainWindow();
+        private MainWindow winParent;
 
         private List<ECalendar> listCalendar = new List<ECalendar>();
         private ECalendar currentCalendar;
@@ -123,6 +123,14 @@ namespace FenlaTra
 
         private void btnAdd_Click(object sender, RoutedEventArgs e)
         {
+            // Every hour box that is read has to hold a byte (0 to 255) before any day is saved;
+            // edit mode reads only the Saturday box.
+            var hourBoxes = Convert.ToInt32(btnEdit.Tag) == 0 ? new[] { txtSaturday, txtSunday, txtMonday, txtTuesday, txtWednesday, txtThursday, txtFriday } : new[] { txtSaturday };
+            if (hourBoxes.Any(i => !byte.TryParse(i.Text, out _)))
+            {
+                winParent.message = "ساعت کاری روزها را بررسی کنید";
+                return;
+            }
             // Tag 0 is add mode and Tag 1 is edit mode; btnEdit_Click switches between them.
             if (Convert.ToInt32(btnEdit.Tag) == 0)
             {
@@ -132,7 +140,7 @@ namespace FenlaTra
                 // included.
                 do
                 {
-                    // Convert.ToByte throws on an empty box and on values above 255.
+                    // The check above leaves only byte values in the boxes.
                     byte hours = 0;
                     switch (itemDate.DayOfWeek)
                     {

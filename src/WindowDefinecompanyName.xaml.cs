@@ -11,7 +11,7 @@ namespace FenlaTra
     /// </summary>
     public partial class WindowDefineCompanyName : System.Windows.Window
     {
-        private MainWindow winParent = new MainWindow();
+        private MainWindow winParent;
         public WindowDefineCompanyName(MainWindow parent)
         {
             InitializeComponent();

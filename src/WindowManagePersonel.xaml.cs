@@ -18,7 +18,7 @@ namespace FenlaTra
         /// Replaced by the parent passed to the constructor; the parent is handed on to the job and
         /// access windows.
         /// </summary>
-        private MainWindow winParent = new MainWindow();
+        private MainWindow winParent;
         private List<EPersonel> listPersonel = new List<EPersonel>();
         public WindowManagePersonel(MainWindow parent)
         {
@@ -137,11 +137,14 @@ namespace FenlaTra
             if (currentPerson == null) return;
             if (MessageBox.Show("آیا از غیرفعال کردن " + currentPerson.name + " " + currentPerson.family + "اطمینان دارید؟"
                 , "غیرفعال کردن کاربر", MessageBoxButton.YesNo) == MessageBoxResult.Yes) {
-                // Deactivation does not reload the grid, so the person stays listed until the list
-                // is read again.
+                // A deactivated person leaves the grid, which lists active people only.
                 Result rs = new BPersonel().active(currentPerson.id, false);
                 if (!rs.ok) {
                     MessageBox.Show(rs.message);
+                }
+                else {
+                    readPersonel();
+                    showPersonel();
                 }
             }
 

@@ -24,7 +24,7 @@ namespace FenlaTra
         /// The constructor replaces this with the caller's window. Messages for the user are shown
         /// by setting its message property.
         /// </summary>
-        MainWindow winParent = new MainWindow();
+        MainWindow winParent;
 
         /// <summary>
         /// نشان میدهد نام کاربری تغییر کرده ( آیا این نام کاربری جدید است یا نه ) 

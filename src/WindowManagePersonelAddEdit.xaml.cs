@@ -57,9 +57,9 @@ namespace FenlaTra
                     rbtnMan.IsChecked = true;
                 else rbtnWoman.IsChecked = true;
                 // A null date skips parsing and leaves the picker empty.
-                if (person.burth != null)
+                if (!string.IsNullOrEmpty(person.burth))
                     pdtBurthDate.SelectedDate = PersianDate.Parse(person.burth);
-                if (person.employmentDate != null)
+                if (!string.IsNullOrEmpty(person.employmentDate))
                     pdtEmploymentDate.SelectedDate = PersianDate.Parse(person.employmentDate);
                 txtPlace.Text = person.place;
                 txtGroup.Text = person.group;
@@ -148,38 +148,41 @@ namespace FenlaTra
                 person.LastDegreeEducation = "";
             }
 
-            // The input filters let only digit characters be typed into this box.
-            if (txtMeliCode.Text != "")
-                person.meliCode =long.Parse(txtMeliCode.Text);
+            // The input filters let only digit characters be typed into this box, but pasted
+            // text is not filtered, so a box that does not parse counts as missing.
+            if (long.TryParse(txtMeliCode.Text, out long meliCode))
+                person.meliCode = meliCode;
             else
             {
                 isOk = false;
             }
 
-            if (txtTel.Text != "")
-                person.tel = long.Parse(txtTel.Text);
+            if (long.TryParse(txtTel.Text, out long tel))
+                person.tel = tel;
             else
             {
                 isOk = false;
             }
 
-            if (txtMobile.Text != "")
-                person.mobile = long.Parse(txtMobile.Text);
+            if (long.TryParse(txtMobile.Text, out long mobile))
+                person.mobile = mobile;
             else
             {
                 isOk = false;
             }
 
             if (txtPersonalCode.Text != "")
-                person.personalCode = int.Parse(txtPersonalCode.Text);
+            {
+                if (int.TryParse(txtPersonalCode.Text, out int personalCode)) person.personalCode = personalCode; else isOk = false;
+            }
             else
             {
                 // The personal code is optional. Empty input stores 0.
                 person.personalCode = 0;
             }
 
-            if (txtSalary.Text != "")
-                person.salary = long.Parse(txtSalary.Text);
+            if (long.TryParse(txtSalary.Text, out long salary))
+                person.salary = salary;
             else
             {
                 isOk = false;

@@ -35,7 +35,7 @@ namespace FenlaTra
         ObservableCollection<CustomItem> OC { get; set; }
         ObservableCollection<CustomItem> ChildOC { get; set; }
 
-        MainWindow winParent = new MainWindow();
+        MainWindow winParent;
         List<EJob> listJob = new List<EJob>();
         List<EJob> listPersonJob = new List<EJob>();
 

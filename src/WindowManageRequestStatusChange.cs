@@ -14,7 +14,7 @@ namespace FenlaTra
         public Result winResult { get; set; } = new Result();
         public ERequest currentRequest { get; set; } = new ERequest();
 
-        MainWindow winParent = new MainWindow();
+        MainWindow winParent;
         public WindowManageRequestStatusChange(MainWindow parent)
         {
             InitializeComponent();

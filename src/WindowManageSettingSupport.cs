@@ -15,7 +15,7 @@ namespace FenlaTra
     /// </summary>
     public partial class WindowManageSettingSupport : Window
     {
-        MainWindow winParent = new MainWindow();
+        MainWindow winParent;
         List<EJob> listJob = new List<EJob>();
         List<EJob> listJob2 = new List<EJob>();
         public WindowManageSettingSupport(MainWindow parent)

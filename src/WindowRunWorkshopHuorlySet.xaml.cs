@@ -17,14 +17,13 @@ namespace FenlaTra
         public int currentActivityId { get; set; }
         private int currentJobId = 0;
         private int currentmaxHourlyForecastdone = 0;
-        private MainWindow winParent = new MainWindow();
+        private MainWindow winParent;
         private ERequest currentRequest = new ERequest();
         private EWorkShop workshopActivity = new EWorkShop();
         List<EJob> listJob = new List<EJob>();
         #endregion
         /// <summary>
-        /// Opened with the main window so status text can be shown through its message property;
-        /// the field's own MainWindow instance is replaced here.
+        /// Opened with the main window so status text can be shown through its message property.
         /// </summary>
         public WindowRunWorkshopHuorlySet(MainWindow parent)
         {
@@ -102,6 +101,7 @@ namespace FenlaTra
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
             pdtpDoneDate.SelectedDate = PersianDate.Parse(PublicVariable.ToDayDate);
+            currentRequest = new BRequest().readById(currentRequestId);
             showWorkshop();
             showActions();
             fillActivityWorkshop();
@@ -109,14 +109,14 @@ namespace FenlaTra
         }
         /// <summary>
         /// Checks run in order and stop at the first empty field; the hours text is only converted
-        /// after it is known to be non-empty.
+        /// after it is known to be a number.
         /// </summary>
         private void btnAdd_Click(object sender, RoutedEventArgs e)
         {
             if (txtDescription.Text == "")
                 winParent.message = "شرح فعالیت را بنویسید";
 
-            else if (txtHourlyDone.Text == "")
+            else if (!int.TryParse(txtHourlyDone.Text, out _))
                 winParent.message = "مقدار نفرساعت را مشخص کنید";
 
             else if (cmbExecuterDone.SelectedIndex == -1)

@@ -13,7 +13,7 @@ namespace FenlaTra
     public partial class WindowStoreMaterialReciveFromPlace : Window
     {
         public int currentMaterialId { get; set; }
-        private MainWindow winParent = new MainWindow();
+        private MainWindow winParent;
         public Result winResult = new Result();
         public WindowStoreMaterialReciveFromPlace(MainWindow parent)
         {

@@ -20,7 +20,7 @@ namespace FenlaTra
     {
         public int currentMaterialId { get; set; }
 
-        MainWindow winParent = new MainWindow();
+        MainWindow winParent;
         public Result winResult { get; set; } = new Result();
         public List<EMaterial> listInGroupMaterial { get; set; } = new List<EMaterial>();
         public WindowStoreMaterialSetStatus(MainWindow parent)

@@ -18,7 +18,7 @@ namespace FenlaTra
 
         public bool isManager = false;
         public int currentMaterialId { get; set; }
-        MainWindow winParent = new MainWindow();
+        MainWindow winParent;
 
         public Result winResult = new Result();
         List<ESupplyPlace> listSupplyPlace = new List<ESupplyPlace>();
