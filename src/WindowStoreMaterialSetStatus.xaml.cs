@@ -95,8 +95,7 @@ namespace FenlaTra
 
         private void txtAmount_PreviewTextInput(object sender, TextCompositionEventArgs e)
         {
-            // Any typed text holding a non-digit is rejected, so separators only come from the
-            // formatter.
+            // Any typed text holding a non-digit is rejected.
             e.Handled = new Regex("[^0-9]+").IsMatch(e.Text);
         }
 
@@ -105,8 +104,10 @@ namespace FenlaTra
             if (txtAmount.Text != "")
             {
                 // For example, "1234567" becomes "1,234,567". Setting Text raises TextChanged
-                // again, but the second pass yields the same string.
-                txtAmount.Text = string.Format("{0:#,##0}", double.Parse(txtAmount.Text.Replace(",", "")));
+                // again, but the second pass yields the same string. Pasted text skips the typing
+                // filter, so every non-digit is stripped.
+                string digits = Regex.Replace(txtAmount.Text, "[^0-9]", "");
+                txtAmount.Text = digits == "" ? "" : string.Format("{0:#,##0}", double.Parse(digits));
                 // Replacing Text moves the caret, so it is put back at the end for continued
                 // typing.
                 txtAmount.SelectionStart = txtAmount.Text.Length;
