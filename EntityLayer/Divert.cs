@@ -129,5 +129,13 @@ namespace EntityLayer
         }
 
         public static transportDevice indexTotransportDevice(int index) => (transportDevice)index;
+
+        /// <summary>The text of an amount box grouped by thousands ("1234567" gives "1,234,567"). Every
+        /// non-digit is dropped, as pasted text skips the boxes' typing filter; no digit gives "".</summary>
+        public static string groupDigits(string text)
+        {
+            string digits = System.Text.RegularExpressions.Regex.Replace(text, "[^0-9]", "");
+            return digits == "" ? "" : string.Format("{0:#,##0}", double.Parse(digits));
+        }
     }
 }

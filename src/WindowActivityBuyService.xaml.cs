@@ -132,14 +132,13 @@ namespace FenlaTra
         /// </summary>
         private void txtDaysNeed_TextChanged(object sender, TextChangedEventArgs e)
         {
-            // Empty or unreadable text counts as 0 days.
             long.TryParse(txtDaysNeed.Text, out long days);
             if (days > 365)
             {
                 days = 365;
                 txtDaysNeed.Text = "365";
             }
-            // An empty box counts as 0 days, so clearing the text sets the required date to today.
+            // An empty or unreadable box counts as 0 days, so clearing the text sets the required date to today.
             pdtpRequireDateBuyService.SelectedDate = PersianDate.Parse(PublicVariable.ToDayDate).AddDays((int)days);
         }
 

@@ -101,9 +101,8 @@ namespace FenlaTra
             if (txtFinalAmount.Text != "")
             {
                 // Reformats as the user types, e.g. "12345" becomes "12,345"; the caret is then
-                // moved to the end. Pasted text skips the typing filter, so every non-digit is stripped.
-                string digits = Regex.Replace(txtFinalAmount.Text, "[^0-9]", "");
-                txtFinalAmount.Text = digits == "" ? "" : string.Format("{0:#,##0}", double.Parse(digits));
+                // moved to the end.
+                txtFinalAmount.Text = Divert.groupDigits(txtFinalAmount.Text);
                 txtFinalAmount.SelectionStart = txtFinalAmount.Text.Length;
             }
         }

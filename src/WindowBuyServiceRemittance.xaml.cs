@@ -185,9 +185,7 @@ namespace FenlaTra
         {
             if (txtForecastAmount.Text != "")
             {
-                // Pasted text skips the typing filter, so every non-digit is stripped.
-                string digits = Regex.Replace(txtForecastAmount.Text, "[^0-9]", "");
-                txtForecastAmount.Text = digits == "" ? "" : string.Format("{0:#,##0}", double.Parse(digits));
+                txtForecastAmount.Text = Divert.groupDigits(txtForecastAmount.Text);
                 txtForecastAmount.SelectionStart = txtForecastAmount.Text.Length;
             }
         }

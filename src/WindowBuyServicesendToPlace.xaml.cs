@@ -122,10 +122,8 @@ namespace FenlaTra
             if (txtSendAmount.Text != "")
             {
                 // Commas are stripped before parsing because this handler re-reads text it has
-                // already formatted, e.g. "1234567" becomes "1,234,567". Pasted text skips the
-                // typing filter, so every non-digit is stripped.
-                string digits = System.Text.RegularExpressions.Regex.Replace(txtSendAmount.Text, "[^0-9]", "");
-                txtSendAmount.Text = digits == "" ? "" : string.Format("{0:#,##0}", double.Parse(digits));
+                // already formatted, e.g. "1234567" becomes "1,234,567".
+                txtSendAmount.Text = Divert.groupDigits(txtSendAmount.Text);
                 // Replacing Text moves the caret, so it is put back at the end for typing to
                 // continue.
                 txtSendAmount.SelectionStart = txtSendAmount.Text.Length;
@@ -136,8 +134,7 @@ namespace FenlaTra
         {
             if (txtCostContract.Text != "")
             {
-                string digits = System.Text.RegularExpressions.Regex.Replace(txtCostContract.Text, "[^0-9]", "");
-                txtCostContract.Text = digits == "" ? "" : string.Format("{0:#,##0}", double.Parse(digits));
+                txtCostContract.Text = Divert.groupDigits(txtCostContract.Text);
                 txtCostContract.SelectionStart = txtCostContract.Text.Length;
             }
         }

@@ -76,9 +76,7 @@ namespace FenlaTra
         {
             if (txtTransportAmount.Text != "")
             {
-                // Pasted text skips the typing filter, so every non-digit is stripped.
-                string digits = Regex.Replace(txtTransportAmount.Text, "[^0-9]", "");
-                txtTransportAmount.Text = digits == "" ? "" : string.Format("{0:#,##0}", double.Parse(digits));
+                txtTransportAmount.Text = Divert.groupDigits(txtTransportAmount.Text);
                 txtTransportAmount.SelectionStart = txtTransportAmount.Text.Length;
             }
         }
@@ -97,8 +95,7 @@ namespace FenlaTra
         {
             if (txtFinalUnitAmount.Text != "")
             {
-                string digits = Regex.Replace(txtFinalUnitAmount.Text, "[^0-9]", "");
-                txtFinalUnitAmount.Text = digits == "" ? "" : string.Format("{0:#,##0}", double.Parse(digits));
+                txtFinalUnitAmount.Text = Divert.groupDigits(txtFinalUnitAmount.Text);
                 txtFinalUnitAmount.SelectionStart = txtFinalUnitAmount.Text.Length;
             }
         }

@@ -104,10 +104,8 @@ namespace FenlaTra
             if (txtAmount.Text != "")
             {
                 // For example, "1234567" becomes "1,234,567". Setting Text raises TextChanged
-                // again, but the second pass yields the same string. Pasted text skips the typing
-                // filter, so every non-digit is stripped.
-                string digits = Regex.Replace(txtAmount.Text, "[^0-9]", "");
-                txtAmount.Text = digits == "" ? "" : string.Format("{0:#,##0}", double.Parse(digits));
+                // again, but the second pass yields the same string.
+                txtAmount.Text = Divert.groupDigits(txtAmount.Text);
                 // Replacing Text moves the caret, so it is put back at the end for continued
                 // typing.
                 txtAmount.SelectionStart = txtAmount.Text.Length;

@@ -124,10 +124,8 @@ namespace FenlaTra
             if (txtForecastAmount.Text != "")
             {
                 // This reformats with thousands separators, so "50000" shows as "50,000". Any code
-                // that reads this value has to strip the commas first. Pasted text skips the typing
-                // filter, so every non-digit is stripped.
-                string digits = Regex.Replace(txtForecastAmount.Text, "[^0-9]", "");
-                txtForecastAmount.Text = digits == "" ? "" : string.Format("{0:#,##0}", double.Parse(digits));
+                // that reads this value has to strip the commas first.
+                txtForecastAmount.Text = Divert.groupDigits(txtForecastAmount.Text);
                 // The caret is moved to the end because replacing Text resets it mid-typing.
                 txtForecastAmount.SelectionStart = txtForecastAmount.Text.Length;
             }

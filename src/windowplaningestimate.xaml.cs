@@ -83,10 +83,7 @@ namespace FenlaTra {
 
         private void txtEstimateAmount_TextChanged(object sender, TextChangedEventArgs e) {
 			if (txtEstimateAmount.Text != "") {
-				// Pasted text skips the typing filter, so every non-digit is stripped.
-				string digits = System.Text.RegularExpressions.Regex.Replace(txtEstimateAmount.Text, "[^0-9]", "");
-
-				txtEstimateAmount.Text = digits == "" ? "" : string.Format("{0:#,##0}", double.Parse(digits));
+				txtEstimateAmount.Text = Divert.groupDigits(txtEstimateAmount.Text);
 				txtEstimateAmount.SelectionStart = txtEstimateAmount.Text.Length;
 			}
 		}
