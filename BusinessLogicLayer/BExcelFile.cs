@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text;
 using ClosedXML.Excel;
 using EntityLayer;
+using EntityLayer.Definitions;
 
 namespace BusinessLogicLayer
 {
@@ -99,8 +100,8 @@ namespace BusinessLogicLayer
         {
             contract = new EContract { code = cell(1) },
             employerCode = cell(2),
-            processType = (EntityLayer.Definitions.processType)int.Parse(cell(3)),
-            urgency = (EntityLayer.Definitions.urgency)int.Parse(cell(4)),
+            processType = (processType)int.Parse(cell(3)),
+            urgency = (urgency)int.Parse(cell(4)),
             licenseCode = cell(5),
             number = cell(6) == "" ? 0 : int.Parse(cell(6)),
             enterDate = Divert.toShamsi(Divert.shamsiToMilady(cell(7))),
@@ -117,7 +118,7 @@ namespace BusinessLogicLayer
                 var contract = contracts.FirstOrDefault(c => c.code == r.contract.code);
                 if (contract == null)
                     return Db.Fail("قرارداد " + r.contract.code + " تعریف نشده است");
-                if ((int)r.processType < 1 || (int)r.processType > 2 || (int)r.urgency < 1 || (int)r.urgency > 4)
+                if (r.processType < processType.EmergentInTheFactory || r.processType > processType.EmergentOutOfFactory || r.urgency < urgency.A || r.urgency > urgency.D)
                     return Db.Fail("نوع پردازش یا فوریت نامعتبر است");
                 return new BRequest().addRequest(r, userId, contract.id, userId);
             });

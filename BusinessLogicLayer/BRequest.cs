@@ -15,7 +15,7 @@ namespace BusinessLogicLayer
             "(SELECT count(*) FROM activity a WHERE a.request_id = r.id AND a.status = " + (int)activityStatus.Done + ") AS done, " +
             "s.name AS s_name, s.family AS s_family, s.mobile AS s_mobile FROM request r LEFT JOIN supervisor s ON s.id = r.supervisor_id ";
 
-        // The statuses each tab lists; (pageType)14 lists every request, and a page with no list of its own reads allOpen.
+        // The statuses each tab lists; pageType.all lists every request, and a page with no list of its own reads allOpen.
         private static readonly Dictionary<pageType, statusRequest[]> tabs = new Dictionary<pageType, statusRequest[]>
         {
             { pageType.allOpen, Enum.GetValues(typeof(statusRequest)).Cast<statusRequest>().Where(s => s != statusRequest.SendToEmployer).ToArray() },

@@ -2,7 +2,7 @@ namespace EntityLayer.Definitions
 {
     public enum userType { SystemAdmin, Admin, User, customer, customerRemittance, admin = Admin, user = User }
 
-    // 14 lists the requests of every contract and status (WindowAddNewRequest reads it by number).
+    // all lists the requests of every contract and status (WindowAddNewRequest reads it).
     public enum pageType { allOpen, Recieved, Prepare, Propration, Run, BuyService, Material, cost, all = 14 }
 
     // Values run 0..n-1 without gaps: WindowManageRequestStatusChange casts the combo index back.

@@ -49,7 +49,7 @@ namespace FenlaTra
         {
             // Loaded once per window; the follow-up list and its selection handler both search
             // this snapshot, so requests added elsewhere after opening are not offered.
-            listRequest = new BusinessLogicLayer.BRequest().readAll((Definitions.pageType)14, PublicVariable.gUserId);
+            listRequest = new BusinessLogicLayer.BRequest().readAll(Definitions.pageType.all, PublicVariable.gUserId);
         }
 
         // پر کردن نوع فرآیند

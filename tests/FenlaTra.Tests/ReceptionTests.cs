@@ -12,10 +12,10 @@ namespace FenlaTra.Tests
         internal static ERequest Request(int followUp = 0)
         {
             int contract = new BContract().readAll().FirstOrDefault()?.id ?? DefinitionTests.Contract(DefinitionTests.Employer()).id;
-            var r = new ERequest { id = followUp, active = true, processType = processType.ساخت, urgency = (urgency)2, licenseCode = "L1", number = 2,
+            var r = new ERequest { id = followUp, active = true, processType = processType.ساخت, urgency = urgency.B, licenseCode = "L1", number = 2,
                 enterDate = "1403/01/05", descriptionRequest = "شفت", employerCode = "E-" + followUp };
             Assert.True(new BRequest().addRequest(r, admin, contract, admin).ok);
-            return new BRequest().readById(new BRequest().readAll((pageType)14, admin).Max(i => i.id));
+            return new BRequest().readById(new BRequest().readAll(pageType.all, admin).Max(i => i.id));
         }
 
         /// <summary>The manager moves a new request to final reception, which then sends it to planning.</summary>
@@ -56,7 +56,7 @@ namespace FenlaTra.Tests
         public void AnEditKeepsTheCodeAndTheStatus()
         {
             ERequest r = Request();
-            var edit = new ERequest { id = r.id, active = true, processType = processType.تعمیر, urgency = (urgency)1, licenseCode = "L9", enterDate = "1403/01/06",
+            var edit = new ERequest { id = r.id, active = true, processType = processType.تعمیر, urgency = urgency.A, licenseCode = "L9", enterDate = "1403/01/06",
                 descriptionRequest = "پمپ", employerCode = "E9" };
             Assert.True(new BRequest().updateRequestEditRecive(edit, admin, r.contract.id, admin).ok);
             ERequest read = new BRequest().readById(r.id);
@@ -173,7 +173,7 @@ namespace FenlaTra.Tests
                 var tabs = new[] { pageType.allOpen, pageType.Recieved, pageType.Prepare, pageType.Propration, pageType.cost }
                     .Where(p => new BRequest().readAll(p, admin).Any()).ToArray();
                 Assert.Equal(e.Value, tabs);
-                Assert.Single(new BRequest().readAll((pageType)14, admin));
+                Assert.Single(new BRequest().readAll(pageType.all, admin));
             }
         }
     }
