@@ -52,7 +52,7 @@ namespace FenlaTra
         /// type is true and under the non-workshop group when false, each pre-checked if the person
         /// already holds it.
         /// </summary>
-        void showTreeView1()
+        void showCheckTree()
         {
             OC = new ObservableCollection<CustomItem>();
             ChildOC = new ObservableCollection<CustomItem>();
@@ -69,7 +69,7 @@ namespace FenlaTra
                     else { _checked = false; }
                     var tn = new CustomItem() { id = item.id, Name = item.name, Checked = _checked };
                     ChildOC.Add(tn);
-                    loadTreeViewNode1(tn);
+                    loadCheckTreeNode(tn);
                 }
             }
             // A fresh collection is needed here; reusing the old one would put the non-workshop
@@ -85,7 +85,7 @@ namespace FenlaTra
                     else { _checked = false; }
                     var tn = new CustomItem() { id = item.id, Name = item.name, Checked = _checked };
                     ChildOC.Add(tn);
-                    loadTreeViewNode1(tn);
+                    loadCheckTreeNode(tn);
                 }
             }
 
@@ -98,7 +98,7 @@ namespace FenlaTra
         /// Descendants always start unchecked, and the recursion only ends when a job has no
         /// children of its own.
         /// </summary>
-        void loadTreeViewNode1(CustomItem node)
+        void loadCheckTreeNode(CustomItem node)
         {
             var lstJobs = listJob.Where(i => i.level == node.id).ToList();
             if (lstJobs.Count > 0)
@@ -107,12 +107,11 @@ namespace FenlaTra
                 {
                     var tn = new CustomItem() { id = item.id, Name = item.name + " (" + item.detail + ")", Checked = false };
                     node.Children.Add(tn);
-                    var trys1 = Convert.ToInt32(lstJobs.Count);
                     // lstJobs already has at least one entry inside this loop, so this check
                     // always passes; the depth is limited only by the data.
-                    if (trys1 > 0)
+                    if (lstJobs.Count > 0)
                     {
-                        loadTreeViewNode1(tn);
+                        loadCheckTreeNode(tn);
                     }
                 }
             }
@@ -120,7 +119,7 @@ namespace FenlaTra
 
         /// <summary>
         /// Builds TreeViewItems directly instead of through binding. The window's load path uses
-        /// showTreeView1, not this.
+        /// showCheckTree, not this.
         /// </summary>
         void showTreeView()
         {
@@ -188,12 +187,10 @@ namespace FenlaTra
                     tn2.Tag = item.id;
                     tn2.Header = item.name + " (" + item.detail + ")";
                     tn.Items.Add(tn2);
-                    var trys1 = Convert.ToInt32(lstJobs.Count);
-                    if (trys1 > 0)
+                    if (lstJobs.Count > 0)
                     {
                         loadTreeViewNode(tn2);
                     }
-                    tn2 = null;
                 }
             }
 
@@ -256,7 +253,7 @@ namespace FenlaTra
             lblPerson.Content = ((currentPerson.gender == true) ? "آقای " : "خانم ") + currentPerson.name + " " + currentPerson.family;
             listPersonJob = new BPersonel().readJobs(currentPerson.id);
             listJob = new BJob().read();
-            showTreeView1();
+            showCheckTree();
             load = false;
             OnCheck();
         }

@@ -17,7 +17,6 @@ namespace FenlaTra
     {
         MainWindow winParent;
         List<EJob> listJob = new List<EJob>();
-        List<EJob> listJob2 = new List<EJob>();
         public WindowManageSettingSupport(MainWindow parent)
         {
             InitializeComponent();

@@ -46,12 +46,12 @@ namespace FenlaTra
             }
             foreach (var xe in reader.Descendants("version"))
             {
-                lblNewVersion.Content = xe.Value.ToString();
+                lblNewVersion.Content = xe.Value;
             }
 
             foreach (var xe in reader.Descendants("Description"))
             {
-                txtInfo.Text = xe.Value.ToString();
+                txtInfo.Text = xe.Value;
             }
         }
 
